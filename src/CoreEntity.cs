@@ -1,0 +1,10 @@
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Empty marker component with no behaviour of its own.
+/// </summary>
+public class CoreEntity : MonoBehaviour
+{
+    
+}

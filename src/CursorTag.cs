@@ -1,0 +1,8 @@
+using Balance;
+
+/// <summary>
+/// Balance tag type with no data of its own.
+/// </summary>
+public class CursorTag : Tag
+{
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using System;
+
+namespace I2.Loc
+{
+	public interface IResourceManager_Bundles
+	{
+		/// <summary>
+		/// Loads an asset of the requested type from the given bundle path.
+		/// </summary>
+		Object		LoadFromBundle( string path, Type assetType );
+	}
+}

@@ -1,0 +1,9 @@
+using Balance;
+using Sirenix.OdinInspector;
+
+/// <summary>
+/// Balance tag type with no data of its own.
+/// </summary>
+public class ResourceTag : Tag
+{
+}

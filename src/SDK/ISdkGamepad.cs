@@ -1,0 +1,10 @@
+namespace SDK
+{
+	public interface ISdkGamepad
+	{
+		/// <summary>
+		/// Reports whether the gamepad check passes for this platform.
+		/// </summary>
+		bool CheckGamepad();
+	}
+}

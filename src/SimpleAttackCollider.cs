@@ -1,0 +1,7 @@
+using Physics;
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no behaviour of its own.
+/// </summary>
+public class SimpleAttackCollider : MonoBehaviour { }

@@ -1,0 +1,11 @@
+public enum WeatherType
+{
+	/// <summary>
+	/// Day is first, so an unset WeatherType equals Day.
+	/// </summary>
+	Day,
+	Night,
+	Rain,
+	Snow,
+	Dawn
+}

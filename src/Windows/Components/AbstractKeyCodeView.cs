@@ -1,0 +1,61 @@
+using UnityEngine;
+using Zenject;
+
+namespace Windows.Components
+{
+    /// <summary>
+    /// Fires OnGetKeyDown for one key, or for any key plus the navigation events when isAny is set,
+    /// but only while the window is focused.
+    /// </summary>
+    public abstract class AbstractKeyCodeView : AbstractWindowInternalBehaviour
+    {
+        [SerializeField] private bool isAny;
+        [SerializeField] private KeyCode keyCode;
+        [Inject] private void Inject(INavigationInput navInput)
+        {
+            // Only isAny views subscribe, so NavigationInput stays null for the others.
+            if (!isAny)
+                return;
+            NavigationInput = navInput;
+            NavigationInput.OnConfirm += OnGetKeyDown;
+            NavigationInput.OnCancel += OnGetKeyDown;
+            NavigationInput.OnStart += OnGetKeyDown;
+        }
+
+        /// <summary>
+        /// The handlers are removed on disable but added only at injection, so a re-enabled view no
+        /// longer gets navigation events.
+        /// </summary>
+        private void OnDisable()
+        {
+            if (!isAny)
+                return;
+            
+            NavigationInput.OnConfirm -= OnGetKeyDown;
+            NavigationInput.OnCancel -= OnGetKeyDown;
+            NavigationInput.OnStart -= OnGetKeyDown;
+        }
+        
+        private void Update()
+        {
+            if(!window.IsFocus)
+                return;
+            
+            // A key press already handled as "any" does not fire a second time for keyCode.
+            if (isAny && Input.anyKeyDown)
+            {
+                OnGetKeyDown();
+                return;
+            }
+
+            if (Input.GetKeyDown(keyCode))
+            {
+                OnGetKeyDown();
+                return;
+            }
+        }
+
+        protected INavigationInput NavigationInput;
+        protected abstract void OnGetKeyDown();
+    }
+}

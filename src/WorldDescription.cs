@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Balance;
+using Physics.Triggers;
+using UnityEngine;
+using UnityEngine.Tilemaps;
+
+/// <summary>
+/// Balance data for the world, listing its tiers, the boundary trigger prefab and generation
+/// distances.
+/// </summary>
+public class WorldDescription : BalanceObject
+{
+    public GeneratedClustersLimitBorderDescription DemoBorders;
+    
+    public List<TierDescription> Tiers;
+
+    public Trigger TierChangeLine;
+    
+    public TileBase TransparentTile;
+
+    public int DistanceToHubForGenerationLevel;
+
+    public int DistanceToHubForGenerationWallBlock;
+    
+    /// <summary>
+    /// Counted once each time the player changes tier.
+    /// </summary>
+    [Header("Stats")] 
+    public SDK.Stat StatClouds;
+}
