@@ -113,7 +113,7 @@ public class AdvancedAudioManager : SingletonMonoBehaviour<AdvancedAudioManager>
 	/// A context with a Transform always gets a fresh detached channel that follows it; otherwise a
 	/// pooled channel is picked and may be null, in which case nothing plays.
 	/// </summary>
-	public static void Play(AudioClipContext audioClipContext, AudioContext audioContext, bool forceCancellation = false, CancellationTokenSource cancellationTokenSource = null)
+	public static void Play(AudioClipContext audioClipContext, AudioContext audioContext = default, bool forceCancellation = false, CancellationTokenSource cancellationTokenSource = null)
 	{
 		AudioChannel channel;
 		

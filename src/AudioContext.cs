@@ -8,10 +8,10 @@ public struct AudioContext
     public Vector2 Position;
     public bool Is3D;
 
-    public AudioContext(Vector2 position, bool is3D, Transform transform = null)
+    public AudioContext(Vector2 position, bool useSpatial = false, Transform transform = null)
     {
         Transform = transform;
         Position = position;
-        Is3D = is3D;
+        Is3D = useSpatial;
     }
 }

@@ -34,7 +34,7 @@ public class BFGProjectile : Projectile, ICollisionTriggerExit
         EnemiesInRange = new List<EnemyContainer>();
         IdleToken = new CancellationTokenSource();
         // The fly sound is tied to IdleToken so cancelling it in Dispose stops the loop.
-        AdvancedAudioManager.Play(FlyClip, cancellationToken: IdleToken);
+        AdvancedAudioManager.Play(FlyClip, cancellationTokenSource: IdleToken);
     }
     
     protected override void Dispose()

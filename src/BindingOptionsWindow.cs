@@ -189,7 +189,7 @@ public class BindingOptionsWindow : MonoBehaviour
         {
             TextPlate = Instantiate(TextPlatePrefab, Content);
         }
-        else if(TextPlate != null)
+        else if(TextPlate != null && mode == InputMode.KeyboardAndMouse)
         {
             Destroy(TextPlate);
         }

@@ -95,7 +95,7 @@ public class BombEntity : ICarriedItem
         View.RenderExplosion(Radius);
 
         // Terrain uses the radius truncated to an int, so 2.9 becomes 2.
-        var resources = WorldEntity.CurrentBranch.DestroyPerRadius(out var changedPoints, View.transform.position, (int)Radius, PhysicModify: true, OverrideDamage: Damage);
+        var resources = WorldEntity.CurrentBranch.DestroyPerRadius(out var changedPoints, View.transform.position, (int)Radius, isStopIfUnbreakableBlock: true, damage: Damage);
 
         for (int i = 0; i < changedPoints.Count; i++)
         {

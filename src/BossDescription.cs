@@ -1,8 +1,9 @@
 using System;
 using Balance;
-using Peldaria;
 using Object = UnityEngine.Object;
 using UnityEngine;
+using Gameplay;
+using Physics;
 
 public class BossDescription : BalanceObject
 {

@@ -15,6 +15,9 @@ public class BossEndWaves : MonoBehaviour
 
     [Inject]
     private FoeEntity Foe;
+
+    [Inject]
+    private BossDescription Boss;
     
     [NonSerialized]
     public bool IsSpawned;
@@ -26,7 +29,7 @@ public class BossEndWaves : MonoBehaviour
 
     private void Start()
     {
-        Spider.Health.OnChanged += OnDeathSpider;
+        Spider.HealthInternal.OnChanged += OnDeathSpider;
     }
 
     /// <summary>
@@ -56,20 +59,28 @@ public class BossEndWaves : MonoBehaviour
 
     private void OnDestroy()
     {
-        Spider.Health.OnChanged -= OnDeathSpider;
+        Spider.HealthInternal.OnChanged -= OnDeathSpider;
     }
     
     private void OnDayStarted()
     {
         Spider.IsShowingDeathScreen = false;
         // Unsubscribes so that later health changes cannot spawn another boss.
-        Spider.Health.OnChanged -= OnDeathSpider;
+        Spider.HealthInternal.OnChanged -= OnDeathSpider;
         SpawnBossInternal();
     }
 
     public void SpawnBossInternal()
     {
-        // The tentacle appears 50 units to the left of the spider.
-        Factory.Instantiate(BossTentacle, Spider.Position + Vector2.left * 50f, Quaternion.identity, null);
+        // The tentacle appears 50 units to the left of the spider and strikes it as in the boss's
+        // last phase.
+        BossAttackTentacleView tentacle = Factory.Instantiate(BossTentacle, Spider.Position + Vector2.left * 50f, Quaternion.identity, null);
+        BossDescription.BossPhase phase = Boss.Phases[Boss.Phases.Length - 1];
+        tentacle.Init(Boss.SpiderLayerMask, () =>
+        {
+            AdvancedAudioManager.Play(Boss.Shot, default, false);
+            HealthActions.Damage((TeamTag)null, Spider, phase.Damage, Spider.Position);
+        }, Spider, Boss.AttetionZonePrefab);
+        tentacle.StartPhase(phase);
     }
 }

@@ -1,10 +1,11 @@
-using Assets.States.Extensions;
 using System;
 using System.Collections;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Zenject;
+using Gameplay;
+using Gameplay.View.Cameras;
 
 /// <summary>
 /// Boss encounter driven by a per-phase countdown: each expiry spawns the next phase, and once
@@ -274,13 +275,13 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
     IEnumerator SpiderMustDie()
     {                
         // Killing is held back while the spider is immortal, since Kill would not take effect.
-        while (Spider.Health.IsImmortal)
+        while (Spider.HealthInternal.IsImmortal)
         {
             Debug.LogError("Борис, выключи читы!");
             yield return new WaitForSeconds(0.5f);
         }
-        // Kill is repeated every frame until the spider is dead.
-        while (Spider.Health.IsAlive)
+        // Kill is repeated every frame until the hull it targets is dead.
+        while (Spider.HealthInternal.IsAlive)
         {
             Spider.HealthInternal.Kill(new HealthChangeContext(this, Spider, Spider.HealthInternal.Max, Spider.Position));
             yield return null;

@@ -79,7 +79,13 @@ public class BossGunView : MonoBehaviour, ICollisionTriggerEnter, ICollisionTrig
         }
 
         AdvancedAudioManager.Play(ProjectileWall, default, false);
-        Instantiate(Aoe, projectile.transform.position, Quaternion.identity);
+        // The gun tracks the acid pool the spider stands in through the pool's trigger.
+        CollisionTriggerBase acid = Instantiate(Aoe, projectile.transform.position, Quaternion.identity).GetComponentInChildren<CollisionTriggerBase>();
+        if (acid)
+        {
+            acid.SetHandlerEnter(this);
+            acid.SetHandlerExit(this);
+        }
         foreach (Collider2D collider in Physics2D.OverlapCircleAll(projectile.transform.position,
             CurrentPhase.AcidZone, SpiderLayerMask))
         {

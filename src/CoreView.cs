@@ -206,7 +206,7 @@ public class CoreView : MonoBehaviour, ICollisionTriggerEnter
     {
         Time.ResetDayProgress();
         Time.PauseProgress(true);
-        Foe.CleanUp(softCleanUp: false, visualParticles: true);
+        Foe.CleanUp(isSilent: false, isForce: true);
         Foe.CanSpawning = false;
         yield return new WaitForSeconds(3.1f);
 
@@ -217,7 +217,7 @@ public class CoreView : MonoBehaviour, ICollisionTriggerEnter
         LinkView.Init(LinkView.transform, Boss.EyeTransform);
 
         var token = new CancellationTokenSource();
-        AdvancedAudioManager.Play(LaserSoundLoop, token: token);
+        AdvancedAudioManager.Play(LaserSoundLoop, cancellationTokenSource: token);
         LinkView.gameObject.SetActive(true);
 
         yield return new WaitForSeconds(3f);

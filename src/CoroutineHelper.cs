@@ -99,7 +99,7 @@ public class CoroutineHelper : MonoBehaviour
     }
 
     public static void LaunchTimer(float lifeTime, Action onCompletedAction,
-        CancellationToken token, Action<float> remainingCallback = null)
+        CancellationToken token = default, Action<float> remainingCallback = null)
     {
         // Cancellation still ends normally, so onCompletedAction runs on both expiry and cancel.
         Instance.StartCoroutine(DoLaunchCoroutineWithCompletion(TimerCoroutine(lifeTime, remainingCallback, token),

@@ -56,9 +56,14 @@ public class CreditsWindow : MonoBehaviour
         NavigationInput.OnStart += GamepadKeyPress;
 
         IsCompleted = IsFinished = false;
+        T = 0f;
         Background.SetActive(IsMenuCredits);
         TextRef.gameObject.SetActive(false);
-        // A fresh copy of the template is made for every text on each enable.
+        // A fresh copy of the template is made for every text on each enable; the lines of an
+        // earlier opening are dropped first.
+        foreach (var credit in CurrentCredits)
+            Destroy(credit.gameObject);
+        CurrentCredits.Clear();
         foreach (var text in Texts)
         {
             TextMeshProUGUI newText = Instantiate(TextRef, TextRef.transform.parent);

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Balance;
 using UnityEngine;
 using Zenject;
+using Gameplay;
 
 [Serializable]
 public struct CursorData

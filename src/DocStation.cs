@@ -106,8 +106,8 @@ public class DocStation : MonoBehaviour, ICollisionTriggerEnter, ICollisionTrigg
 
         if(HooverItem)
         {
-            HooverItem.OnPicked -= OnPick;
-            HooverItem.OnDropped -= OnDrop;
+            HooverItem.OnPicked -= OnPicked;
+            HooverItem.OnDropped -= OnDropped;
         }
     }
 

@@ -86,9 +86,9 @@ public class DocStationAbility : TalentContainer, IPlayerAbility, ITickable, IDe
 
         Injector.ImplementContainers(this);
 
-        // If the carrier or its BombSpawnPoint is missing, the ability disposes itself, which also
-        // sets IsUnlocked back to false.
-        if (Spider == null || Spider.BombSpawnPoint == null)
+        // If the carrier or its dock station spawn point is missing, the ability disposes itself,
+        // which also sets IsUnlocked back to false.
+        if (Spider == null || Spider.DocStantionSpawnPoint == null)
         {
             Dispose();
             return;

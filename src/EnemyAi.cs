@@ -30,19 +30,19 @@ public class EnemyAi : System.IDisposable
         Description = description;
 
         DisposedSource = new CancellationTokenSource();
-        
-        // With an empty spawn path the behaviour starts at once, because Tick never reaches the
-        // end-of-path branch.
-        if (SpawningMovingPath.Length == 0)
-        {
-            ExecuteBehaviour();
-        }
     }
     
     [Inject]
     public void Inject(InjectedCreatingPrefabsFactory factory)
     {
         factory.Inject(Behaviour);
+
+        // With an empty spawn path the behaviour starts at once, because Tick never reaches the
+        // end-of-path branch. It starts here, once its abilities are injected.
+        if (SpawningMovingPath.Length == 0)
+        {
+            ExecuteBehaviour();
+        }
     }
     
     /// <summary>
@@ -69,22 +69,24 @@ public class EnemyAi : System.IDisposable
     }
 
     /// <summary>
-    /// Needs ExecuteBehaviour to have run first, since Context stays null until then.
+    /// Has no effect before ExecuteBehaviour has run, since Context stays null until then.
     /// </summary>
     public void PauseExecutingBehaviour(bool isPause)
     {
-        Context.IsPause = isPause;
+        if (Context != null)
+            Context.IsPause = isPause;
     }
 
     /// <summary>
     /// Cancels the running life cycle, then either plays the death behaviour under a fresh token or
-    /// destroys the unit directly.
+    /// destroys the unit directly. A unit stopped while still on its spawn path has no context yet
+    /// and plays its death behaviour.
     /// </summary>
     public async Task StopExecutingBehaviour()
     {
         IsStartedBehaviourLogic = false;
         DisposedSource.Cancel();
-        if (Context.CanStartDeathBehaviour)
+        if (Context == null || Context.CanStartDeathBehaviour)
         {
             // The old source is already cancelled, so the death behaviour gets a new token of its
             // own.

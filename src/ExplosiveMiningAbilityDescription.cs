@@ -1,7 +1,6 @@
 using Balance;
 using Physics;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.Tilemaps;
 
 /// <summary>

@@ -152,27 +152,33 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
     private async void CheckDistanceWorker(object State) {
         CancellationToken token = this.WorkerTokenSource.Token;
 
-        // The cast truncates before scaling, so 2.7 seconds becomes 2000 ms.
-        await Task.Delay((int) EnemyWaveSettings.TimeForEnemiesToDefeatWave * 1000, token);
+        try {
+            // The cast truncates before scaling, so 2.7 seconds becomes 2000 ms.
+            await Task.Delay((int) EnemyWaveSettings.TimeForEnemiesToDefeatWave * 1000, token);
 
-        while (!token.IsCancellationRequested && this.EnemyEntities.Count > 0) {
-            bool isChangeWave = false;
+            while (!token.IsCancellationRequested && this.EnemyEntities.Count > 0) {
+                bool isChangeWave = false;
 
-            for (int i = 0; i < this.EnemyAIs.Count; i++) {
-                // Compares squared distances to avoid a square root. Both sides are squared.
-                if ((this.EnemyAIs[i].Unit.Position - this.Player.HeroEntity.Position).sqrMagnitude < EnemyWaveSettings.MaxDistanceForEnemiesToDefeatWave * EnemyWaveSettings.MaxDistanceForEnemiesToDefeatWave)
-                {
-                    isChangeWave = true;
+                for (int i = 0; i < this.EnemyAIs.Count; i++) {
+                    // Compares squared distances to avoid a square root. Both sides are squared.
+                    if ((this.EnemyAIs[i].Unit.Position - this.Player.HeroEntity.Position).sqrMagnitude < EnemyWaveSettings.MaxDistanceForEnemiesToDefeatWave * EnemyWaveSettings.MaxDistanceForEnemiesToDefeatWave)
+                    {
+                        isChangeWave = true;
+                        break;
+                    }
+                }
+
+                if (isChangeWave) {
+                    await Task.Delay((int) this.EnemyWaveSettings.TimeForEnemiesToDefeatWave * 1000, token);
+                } else {
+                    this.IsWaveDefeat = true;
+                    Debug.Log("IsWaveDefeat");
+                    // Tick removes every enemy, which ends the wave and this worker.
                     break;
                 }
             }
-
-            if (isChangeWave) {
-                await Task.Delay((int) this.EnemyWaveSettings.TimeForEnemiesToDefeatWave * 1000, token);
-            } else {
-                this.IsWaveDefeat = true;
-                Debug.Log("IsWaveDefeat");
-            }
+        } catch (TaskCanceledException) {
+            // The wave ended and cancelled the wait.
         }
     }
 
@@ -210,10 +216,12 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
         for (int i = 0; i < EnemyEntities.Count; i++) {
             if (!EnemyEntities[i].IsDead && EnemyEntities[i].Position.x > StackedEnemyPositionX)
             {
-                HealthActions.Kill(null, EnemyEntities[i], EnemyEntities[i].Position);
+                UnitEntity enemy = EnemyEntities[i];
+                HealthActions.Kill(null, enemy, enemy.Position);
                 // Kill raises OnDeath, which removes the enemy from EnemyEntities, so the same
-                // index is checked again.
-                i--;
+                // index is checked again. An enemy that survives (immortal) is passed over.
+                if (!EnemyEntities.Contains(enemy))
+                    i--;
             }
         }
     }
@@ -258,7 +266,10 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
     /// </summary>
     private async void RemoveEnemy(UnitEntity unit, bool isSilent = false, bool isForce = false) {
         unit.Health.OnDeath -= this.RemoveEnemy;
-        this.EnemyEntities.Remove(unit);
+        // A child that died before its parent is already gone and is not counted again.
+        if (!this.EnemyEntities.Remove(unit)) {
+            return;
+        }
 
         SdkController.StatIncrease(this.EnemyWaveSettings.StatEnemyDefeated);
 
@@ -289,7 +300,7 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
             if (!isForce) {
                 // Waits AwaitedSpawnWaveTime seconds plus 50 ms, giving the wave time to spawn
                 // more enemies before it counts as ended.
-                await Task.Delay((int) AwaitedSpawnWaveTime * 1000 + 50);
+                await Task.Delay((int) (AwaitedSpawnWaveTime * 1000) + 50);
             }
 
             // Any enemy spawned during the wait keeps the wave going.

@@ -1,3 +1,4 @@
+using lib_BelveTec.ShortWindows;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using lib_BelveTec.ShortWindows;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;

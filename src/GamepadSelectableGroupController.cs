@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolneNo.Systems;
+using lib_BelveTec.ShortWindows;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Zenject;

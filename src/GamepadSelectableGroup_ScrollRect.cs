@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SolneNo.Util;
+using lib_BelveTec.ShortWindows;
 using UnityEngine;
 using UnityEngine.UI;
 

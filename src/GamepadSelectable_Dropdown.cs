@@ -1,4 +1,5 @@
 using System.Collections;
+using lib_BelveTec.ShortWindows;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

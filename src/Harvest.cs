@@ -33,6 +33,7 @@ public class Harvest : MonoBehaviour, ICollisionTriggerEnter
         // Registers with the provider so that scrap notifications play this view's animation and
         // sound.
         Scrap.InitView(this);
+        Trigger.SetHandlerEnter(this);
         // Sound position is taken once here, so the sound stays at this spot if the object moves.
         Audio = new AudioContext() { Position = transform.position, Is3D = true };
     }

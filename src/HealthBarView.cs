@@ -4,12 +4,16 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Slider mirroring a HealthEntity. Init must run before OnDestroy, which unsubscribes from that
-/// entity.
+/// entity; Start runs it with the health of the view the bar sits under.
 /// </summary>
 public class HealthBarView : MonoBehaviour {
     [SerializeField] private Slider HealthSlider;
 
     private HealthEntity HealthEntity;
+
+    private void Start() {
+        Init(GetComponentInParent<IHealthView>().HealthEntity);
+    }
 
     public void Init(HealthEntity healthEntity) {
         this.HealthEntity = healthEntity;

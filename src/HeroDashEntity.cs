@@ -1,5 +1,4 @@
 using System;
-using Configs.ValueProviders;
 using UnityEngine;
 using Zenject;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Entities.Sound;
 using UnityEngine;
 
 public class HubView : MonoBehaviour

@@ -1,3 +1,4 @@
+using lib_BelveTec.Input;
 using UnityEngine;
 using UnityEngine.UI;
 

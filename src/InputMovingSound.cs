@@ -3,7 +3,7 @@ using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// Plays a looping move sound while there is input, and only when the spider is in Default or
+/// Plays a looping move sound while there is input, and only when the spider is in Waiting or
 /// WaitingInSpider status.
 /// </summary>
 public class InputMovingSound : MonoBehaviour
@@ -20,7 +20,7 @@ public class InputMovingSound : MonoBehaviour
     void Update()
     {
         // In any other status a playing sound is stopped through its token.
-        if (Spider.CurrentStatus != SpiderEntity.SpiderStatus.Default && Spider.CurrentStatus != SpiderEntity.SpiderStatus.WaitingInSpider)
+        if (Spider.CurrentStatus != SpiderEntity.SpiderStatus.Waiting && Spider.CurrentStatus != SpiderEntity.SpiderStatus.WaitingInSpider)
         {
             if (Source != null)
             {

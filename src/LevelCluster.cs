@@ -98,6 +98,85 @@ public abstract class LevelCluster<T> : IZoneCluster where T : LevelVeinData
         return true;
     }
 
+    /// <summary>
+    /// Passes in a row without any new cell or ore after which growth is given up.
+    /// </summary>
+    const int MaxStalledPasses = 20;
+
+    /// <summary>
+    /// Grows the vein's clusters among the given cells. Up to VeinsCount clusters are seeded at
+    /// free cells in random order, each keeping about MinBlocksCountForGeneration cells around it
+    /// from the next seed; then every new cluster grows pass after pass while the vein still wants
+    /// more (CanPrepareClusters). A cell inside another cluster's bounds is never available, so
+    /// clusters don't overlap. Growth also stops when the clusters stopped growing, when span has
+    /// passed (a zero span sets no limit) or when token is cancelled. The new clusters are added
+    /// to clusters.
+    /// </summary>
+    public void Prepare(IEnumerable<Vector3Int> positions, LevelVeinData veinData, TimeSpan span, CancellationToken token, IList<ClusterData> clusters, string zoneName)
+    {
+        var vein = (T)veinData;
+        var free = new List<Vector3Int>(positions);
+        var freeSet = new HashSet<Vector3Int>(free);
+        var newClusters = new List<ClusterData>();
+        var startTime = DateTime.UtcNow;
+        var seedDistance = (int)Math.Sqrt(MinBlocksCountForGeneration);
+
+        Func<Vector3Int, bool> AvailableFor(ClusterData owner) => position =>
+        {
+            if (!freeSet.Contains(position))
+                return false;
+
+            var cell = new BoundsInt(position, Vector3Int.zero);
+            return !clusters.Any(x => x != owner && x.ClusterBounds.Intersects(cell))
+                && !newClusters.Any(x => x != owner && x.ClusterBounds.Intersects(cell));
+        };
+
+        for (int i = free.Count - 1; i > 0; i--)
+        {
+            var j = Random.Next(0, i + 1);
+            (free[i], free[j]) = (free[j], free[i]);
+        }
+
+        bool TrySeed()
+        {
+            var isAvailable = AvailableFor(null);
+            for (int i = 0; i < free.Count; i++)
+                if (isAvailable(free[i]) && TryCreateCluster(free[i], isAvailable, vein, newClusters, clusters, clusters.Count, seedDistance))
+                    return true;
+            return false;
+        }
+
+        int Progress() => newClusters.Sum(x => x.ResourcePosition.Count + x.GeneratedOre);
+
+        var canSeed = true;
+        var itteration = 0;
+        var stalledPasses = 0;
+        while (!token.IsCancellationRequested && (span <= TimeSpan.Zero || DateTime.UtcNow - startTime < span))
+        {
+            while (canSeed && newClusters.Count < vein.VeinsCount)
+                canSeed = TrySeed();
+
+            if (newClusters.Count == 0 || !CanPrepareClusters(vein))
+                break;
+
+            var progress = Progress();
+            for (int i = 0; i < newClusters.Count; i++)
+                ContinuePrepareCluster(newClusters[i], vein, AvailableFor(newClusters[i]), itteration, span, token);
+            itteration++;
+
+            stalledPasses = Progress() == progress ? stalledPasses + 1 : 0;
+            if (stalledPasses >= MaxStalledPasses)
+                break;
+        }
+
+        for (int i = 0; i < newClusters.Count; i++)
+            clusters.Add(newClusters[i]);
+
+        GeneratedBlocks[vein] = newClusters.Sum(x => x.ResourcePosition.Count);
+        if (Render && newClusters.Count > 0)
+            Render.SetText(Description, newClusters[0].ClusterBounds.position, zoneName + ": " + GeneratedBlocks[vein]);
+    }
+
     protected virtual void PrepareCreatedCluster(T vein, ClusterData cluster) { }
     protected abstract void ContinuePrepareCluster(ClusterData cluster, T vein, Func<Vector3Int, bool> posIsAvailable, int itteration, TimeSpan span, CancellationToken token);
     protected abstract bool CanPrepareClusters(T vein);

@@ -74,7 +74,7 @@ public static class MetadataCreatingExtensions
                 {
                     // A free cell is marked 9 when CanGenerate accepts it, with every nonzero cell
                     // counting as occupied inside the room bounds.
-                    if (generator.CanGenerate(Vector3Int.zero, room.Size - Vector3Int.one, new(x, y), (position) => room.RoomData[position.x, position.y] != (byte)0))
+                    if (generator.CanGenerate(Vector3Int.zero, (Vector3Int)room.Size - Vector3Int.one, new(x, y), (position) => room.RoomData[position.x, position.y] != (byte)0))
                     {
                         room.RoomData[x, y] = 9;
                     }

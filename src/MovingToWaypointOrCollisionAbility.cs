@@ -30,7 +30,7 @@ public class MovingToWaypointOrCollisionAbility : IUnitAbility
 
         async Task OnCollision()
         {
-            while (!context.Unit.Contacts.FirstOrDefault(x => CollisionObjectLayer.Contains(x.collider.gameObject.layer)).collider && !context.Token.IsCancellationRequested)
+            while (!context.Unit.Contacts.FirstOrDefault(x => CollisionObjectLayer.Contains(x.collider.gameObject.layer)).collider && !newContext.Token.IsCancellationRequested)
             {
                 await Task.Yield();
             }

@@ -92,12 +92,11 @@ public class OptionsResolutionSwitcher : MonoBehaviour {
     }
 
     private void SwitchResolutionToPrev() {
-        // A staged size that is not in the list gives -1, which steps to the entry before it, i.e.
-        // the first.
+        // A staged size that is not in the list gives -1, which steps to the first entry.
         var index = Resolutions.IndexOf(InternalStagedResolution);
         StagedResolution = index == 0
             ? Resolutions[Resolutions.Count - 1]
-            : Resolutions[--index];
+            : Resolutions[Math.Max(--index, 0)];
     }
 
     private void SwitchResolutionToNext() {

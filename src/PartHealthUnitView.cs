@@ -7,7 +7,7 @@ using System.Linq;
 /// Breakable part of a unit: it has its own health, and when that health runs out it deals its full
 /// max health as damage to the owning unit's health.
 /// </summary>
-public class PartHealthUnitView : MonoBehaviour, IHealthTransmitter
+public class PartHealthUnitView : MonoBehaviour, IHealthTransmitter, Physics.ICollision
 {
     [SerializeField]
     private PartHealthUnitView[] AnotherPart;

@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Threading;
+using Gameplay.View.Cameras;
 using Physics;
+using Shared;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,5 @@
 using Balance;
-using Balance.Editor;
 using Sirenix.OdinInspector;
-using Sirenix.OdinInspector.Editor;
-using UnityEditor;
 
 /// <summary>
 /// Balance tag that also carries a room count.

@@ -1,4 +1,3 @@
-using Profile;
 using System;
 using System.Collections.Generic;
 using Physics.Triggers;

@@ -66,8 +66,8 @@ public class SeismicGenerator : MonoBehaviour, ICollisionTriggerEnter, ICollisio
 
 		if (HooverItem)
 		{
-            HooverItem.OnPicked -= OnPick;
-            HooverItem.OnDropped -= OnDrop;
+            HooverItem.OnPicked -= OnPicked;
+            HooverItem.OnDropped -= OnDropped;
         }
     }
 

@@ -64,7 +64,7 @@ public class SeismicGeneratorAbility : TalentContainer, IPlayerAbility, ITickabl
         Injector.ImplementContainers(this);
 
         // Dispose clears IsUnlocked, so Tick stays idle after this early exit.
-        if (Spider == null || !Spider.BombSpawnPoint)
+        if (Spider == null || !Spider.SeismicGeneratorSpawnPoint)
         {
             Dispose();
             return;
@@ -201,7 +201,8 @@ public class SeismicGeneratorAbility : TalentContainer, IPlayerAbility, ITickabl
         if (disposing)
         {
             Description.IsUnlocked = false;
-            Spider.OnUndockingCompleted -= Respawn;
+            if (Spider != null)
+                Spider.OnUndockingCompleted -= Respawn;
             Description.OnUnlock -= Unlock;
         }
     }

@@ -92,7 +92,7 @@ public class SeismicGeneratorShopAbility : IPlayerAbility, IShopAbility, IDepend
         // OnDockingCompleted.
         if(Spider.CurrentStatus == SpiderEntity.SpiderStatus.Immobilized ||
            Spider.CurrentStatus == SpiderEntity.SpiderStatus.WaitingInSpider ||
-           Spider.CurrentStatus == SpiderEntity.SpiderStatus.None)
+           Spider.CurrentStatus == SpiderEntity.SpiderStatus.Waiting)
         {
             if(!IsLocked)
                 OnDockingCompleted();

@@ -5,6 +5,7 @@ using Zenject;
 using System.Linq;
 using Sirenix.Utilities;
 using UnityEngine;
+using Gameplay;
 
 /// <summary>
 /// A session part. Init and Deinit must invoke their callback once the part is ready or stopped.

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Balance;
-using Cysharp.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Balance;
-using Cysharp.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>

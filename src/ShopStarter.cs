@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Balance;
-using Cysharp.Threading.Tasks;
-using DatabaseUtils.DatabaseTables;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

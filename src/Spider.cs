@@ -167,6 +167,13 @@ public class Spider : MonoBehaviour, Physics.ICollisionTriggerEnter, Physics.ICo
     public IHealthReceiver Receiver { get; private set; }
 
     /// <summary>
+    /// Health views under the spider follow the hull, the health whose death kills the spider,
+    /// rather than the shield that takes damage first.
+    /// </summary>
+    HealthEntity IHealthView.HealthEntity => InternalHealth;
+    private HealthEntity InternalHealth;
+
+    /// <summary>
     /// Must run before the first Update that moves the base. Hero is used by SetPosition and
     /// Description by all audio and dash calls.
     /// </summary>
@@ -179,6 +186,7 @@ public class Spider : MonoBehaviour, Physics.ICollisionTriggerEnter, Physics.ICo
         CheckBlockedMoving = checkBlockingMove;
 
         Receiver = receiver;
+        InternalHealth = internalHealth;
 
         DamageView.Init(internalHealth);
 
@@ -440,7 +448,7 @@ public class Spider : MonoBehaviour, Physics.ICollisionTriggerEnter, Physics.ICo
         OnUndockingAnimationCompleted = onUndockingAnimationCompletedCallback;
     }
 
-    public void Kill(System.Action onDeathAnimationCompletedCallback, bool isSilent)
+    public void Kill(System.Action onDeathAnimationCompletedCallback, bool isSilent = false)
     {
         FinishMoving(true);
         OnDeathAnimationCompleted = onDeathAnimationCompletedCallback;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;
+using Gameplay;
 
 /// <summary>
 /// Picks one of twelve camera descriptions from the spider's status and whether a wave or boss is

@@ -1,4 +1,6 @@
 using Zenject;
+using Gameplay;
+using Gameplay.View.Cameras;
 
 /// <summary>
 /// Camera trigger whose description must be bound to the injected spider entity before use.

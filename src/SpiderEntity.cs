@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
 using Zenject;
+using Gameplay;
 
 public class SpiderEntity : SessionEntityBase, ITalentContainer, IHealthReceiver, IHealthTransmitter
 {

@@ -1,5 +1,3 @@
-using Balance.EditorTools;
-using NaughtyAttributes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

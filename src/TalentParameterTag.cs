@@ -1,10 +1,7 @@
 using Balance;
-using Balance.Editor;
 using Newtonsoft.Json;
 using Sirenix.OdinInspector;
-using Sirenix.OdinInspector.Editor;
 using Sirenix.Serialization;
-using UnityEditor;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Container;
-
 using System;
 
 using System.Collections.Generic;
@@ -93,6 +91,14 @@ public class TalentWindow : MonoBehaviour
     }
 
 
+
+    /// <summary>
+    /// Every opening of the window builds the tree again, as OnDisable tears it down.
+    /// </summary>
+    private void OnEnable()
+    {
+        Create();
+    }
 
     public void Create()
 

@@ -1,5 +1,4 @@
 using Balance;
-using Balance.EditorTools;
 using System.Collections.Generic;
 using UnityEngine;
 public class TierDescription : BalanceObject

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Gameplay.View.Cameras;
 using Physics;
 using Physics.Triggers;
 using UnityEngine;

@@ -276,7 +276,7 @@ public class TurretEntity : SessionEntityBase, ITalentContainer
         {
             TurretMovingToken = new CancellationTokenSource();
             TurretMovingStartTime = Time.timeSinceLevelLoad;
-            AdvancedAudioManager.Play(Settings.TurretMovingSound, default, repeat: true, token: TurretMovingToken);
+            AdvancedAudioManager.Play(Settings.TurretMovingSound, default, true, TurretMovingToken);
         }
     }
 

@@ -1,3 +1,4 @@
+using Gameplay.View.Cameras;
 using Physics.Triggers;
 using System;
 using System.Collections.Generic;
@@ -166,8 +167,8 @@ public class WallEntity : IDisposable
             Tiers[i] = tier;
             tier.OnChangeTierIndex += OnChangeTierIndex;
             tier.OnDestroyBlock += OnDestroyBlockInternal;
-            // Character is null until SetHero has finished waiting for the hero, so tiers created
-            // earlier receive null.
+            // Character is null until SetHero has finished waiting for the hero; SetHero then
+            // hands the hero to these tiers.
             tier.SetHero(Character);
         }
     }
@@ -328,6 +329,11 @@ public class WallEntity : IDisposable
         }
 
         Character = character.HeroEntity;
+
+        // Tiers made before the hero appeared got none, so they receive it now.
+        if (Tiers != null)
+            for (var i = 0; i < Tiers.Length; i++)
+                Tiers[i]?.SetHero(Character);
     }
 
     /// <summary>

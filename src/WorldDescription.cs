@@ -21,6 +21,11 @@ public class WorldDescription : BalanceObject
     public int DistanceToHubForGenerationLevel;
 
     public int DistanceToHubForGenerationWallBlock;
+
+    /// <summary>
+    /// The home base placed at the start of the world; none when unassigned.
+    /// </summary>
+    public HubDescription Hub;
     
     /// <summary>
     /// Counted once each time the player changes tier.

@@ -14,6 +14,7 @@ public class WorldEntity : SessionEntityBase, IDisposable
     public WallEntity Wall { get; private set; }
     public DungeonBranchEntity CurrentBranch => Wall?.CurrentBranch;
     public List<ResourceEntity> LevelResources { get; } = new();
+    public HubEntity CurrentHub { get; private set; }
     
     public event Action OnBreakCurrentHub = () => { };
 
@@ -22,6 +23,7 @@ public class WorldEntity : SessionEntityBase, IDisposable
     private bool isEndDungeon;
     private WorldDescription WorldDescription;
     private ProfileEntityContainer ProfileEntityContainer;
+    private InjectedCreatingPrefabsFactory Factory;
     
     [Inject]
     public WorldEntity(WorldDescription worldDescription,
@@ -35,6 +37,7 @@ public class WorldEntity : SessionEntityBase, IDisposable
 
         WorldDescription = worldDescription;
         ProfileEntityContainer = profileContainer;
+        Factory = factory;
         Wall = new WallEntity(worldDescription, worldDescription.TierChangeLine,
             render, factory, worldDescription.TransparentTile, worldDescription.DistanceToHubForGenerationWallBlock);
         player.SetWorld(this);
@@ -50,6 +53,14 @@ public class WorldEntity : SessionEntityBase, IDisposable
         Wall.SetTiers((await WorldDescription.CreateMetadata(ProfileEntityContainer.ChooseEntity ?? new ProfileEntity("test", 0))), WorldDescription.Tiers);
 
         await Wall.Init(Vector3.zero, LevelResources);
+
+        // The home base stands where the world starts; its death breaks the current hub.
+        if (WorldDescription.Hub)
+        {
+            CurrentHub = new HubEntity(WorldDescription.Hub, Vector3.zero, Factory);
+            CurrentHub.Generate();
+            CurrentHub.Health.OnDeath += OnDestroyCurrentHub;
+        }
         
         base.Init(callBack);
     }
@@ -61,6 +72,12 @@ public class WorldEntity : SessionEntityBase, IDisposable
     
     public override void Deinit(Action callback)
     {
+        if (CurrentHub != null)
+        {
+            CurrentHub.Health.OnDeath -= OnDestroyCurrentHub;
+            CurrentHub.Dispose();
+        }
+
         Wall.Dispose();
         base.Deinit(callback);
     }

@@ -11,7 +11,7 @@ using Epic.OnlineServices.Logging;
 
 namespace SDK
 {
-    public class EpicSDK : LocalCache, ISdk
+    public class EpicSDK : LocalCache, ISdk, ISdkAchievements, ISdkStats
     {
         public class Creator : ISdkCreator
         {
@@ -65,7 +65,9 @@ namespace SDK
 
         public bool Init(SdkController controller, Action onInitialAnswer)
         {
- 
+            Controller = controller;
+            // Stats and achievements are kept in this in-memory cache.
+            CreateCache(controller.AchievementSettings);
 
             // PlatformInterface.Initialize is static and runs before any platform instance exists.
             // AlreadyConfigured is accepted too, so a second Init in the same process still goes
@@ -204,6 +206,9 @@ namespace SDK
         public void AchievementSet(Achievement ach)
         {
             Achievements.TryGetOrSet(ach, true);
+        }
+        public void AchievementsSync()
+        {
         }
         public void AchievementsReset()
         {

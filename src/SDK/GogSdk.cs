@@ -160,6 +160,10 @@ namespace SDK
         {
             Controller = controller;
             OnInitialAnswer = onInitialAnswer;
+            // The local cache is built first, so stats and achievements are kept locally even when
+            // Galaxy fails to start, and before the retrieve listener is registered.
+            // UserStatsRecieved only overwrites keys that already exist in it.
+            CreateCache(Controller.AchievementSettings);
 
             try
             {
@@ -194,10 +198,6 @@ namespace SDK
             {
                 Log.e($"GalaxyInstance.User ().SignIn failed due to = {e}");
             }
-
-            // The local cache is built before the retrieve listener is registered.
-            // UserStatsRecieved only overwrites keys that already exist in it.
-            CreateCache(Controller.AchievementSettings);
 
          
             StatsRetrieveListener = new UserStatsAndAchievementsRetrieveListener

@@ -26,12 +26,11 @@ namespace SDK
                     var oldTypes = Types;
                     Types = new ISdkCreator[oldTypes.Length];
                     Types[0] = creator;
-                    // The slot where the creator used to be is skipped, so the shift covers
-                    // exactly one gap and the last old entry is dropped only when it is the
-                    // creator itself.
-                    for (int i = 1; i < Types.Length; i++)
-                        if (oldTypes[i - 1] != creator)
-                            Types[i] = oldTypes[i - 1];
+                    // The creator's old slot is skipped, so every other entry moves up behind it
+                    // and none is dropped.
+                    for (int i = 0, next = 1; i < oldTypes.Length; i++)
+                        if (oldTypes[i] != creator)
+                            Types[next++] = oldTypes[i];
                 }
 
                 Log.i(creator.Description + " selected");

@@ -13,6 +13,7 @@ namespace Saves
 {
     public class SaveWorkStandalone : SaveWork {
         private Coroutine SaveCoroutine;
+        private bool IsSaving;
         private FileSettings Settings;
 
         public SaveWorkStandalone(ISaveWorkCallback callback, FileSettings fileSettings) : base(callback)
@@ -36,16 +37,9 @@ namespace Saves
 
         protected override void DoSave(string path, GameSave data)
         {
-	        // Only one save runs at a time. A request arriving meanwhile is logged and dropped,
-	        // not queued; the field is cleared when SavingProcess ends.
-	        if (SaveCoroutine == null)
-	        {
-		        SaveCoroutine = CoroutineHelper.LaunchCoroutineWithCompletion(this.SavingProcess(FilePath(path), FileFormat(), path, data), null, true);
-	        }
-	        else
-	        {
-		        Log.e("Try to save while previous saving is not completed");
-	        }
+	        // Only one save runs at a time. A request arriving meanwhile waits in SavingProcess
+	        // until the running one ends, so no save is dropped.
+	        SaveCoroutine = CoroutineHelper.LaunchCoroutineWithCompletion(this.SavingProcess(FilePath(path), FileFormat(), path, data), null, true);
         }
 
         /// <summary>
@@ -118,6 +112,11 @@ namespace Saves
 
         IEnumerator SavingProcess(string filePath, DataFormat format, string path, GameSave data)
         {
+            while (IsSaving)
+            {
+                yield return null;
+            }
+            IsSaving = true;
             GameSave copy = null;
             // With SaveOtherThread the write runs on a worker thread while the coroutine polls
             // each frame until the thread ends.
@@ -159,6 +158,7 @@ namespace Saves
 	            copy = this.Saving(filePath, format, path, data);
             }
 
+            IsSaving = false;
             OnSaveComplete(path, true, copy);
 
             this.SaveCoroutine = null;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EnemySpawnPoint = Gameplay.ViewModels.Enemies.EnemySpawnPoint;
 
 namespace Enemy.PositionProviders
 {

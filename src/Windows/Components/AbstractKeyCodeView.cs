@@ -17,15 +17,22 @@ namespace Windows.Components
             if (!isAny)
                 return;
             NavigationInput = navInput;
+        }
+
+        /// <summary>
+        /// The handlers are added on every enable and removed on disable, so a re-enabled view
+        /// gets navigation events again.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (!isAny)
+                return;
+
             NavigationInput.OnConfirm += OnGetKeyDown;
             NavigationInput.OnCancel += OnGetKeyDown;
             NavigationInput.OnStart += OnGetKeyDown;
         }
 
-        /// <summary>
-        /// The handlers are removed on disable but added only at injection, so a re-enabled view no
-        /// longer gets navigation events.
-        /// </summary>
         private void OnDisable()
         {
             if (!isAny)

@@ -120,14 +120,21 @@ namespace Windows.Core
 
         /// <summary>
         /// Closes every window except the top one, one at a time, each after the previous close has
-        /// finished. It returns at once to the caller, and it throws on an empty history.
+        /// finished. It returns at once to the caller, and it throws on an empty history. The
+        /// history is trimmed at once, so a window set right after this stays on top.
         /// </summary>
         public async void ClearHistory()
         {
             var lastWindow = WindowsHistory.Pop();
-            while (WindowsHistory.Count > 0)
+            var closedWindows = new Queue<string>(WindowsHistory);
+            WindowsHistory.Clear();
+            WindowsHistory.Push(lastWindow);
+            while (closedWindows.Count > 0)
             {
-                var window = WindowsHistory.Pop();
+                var window = closedWindows.Dequeue();
+                // A window set again meanwhile is back in the history and stays open.
+                if (WindowsHistory.Contains(window))
+                    continue;
                 var isClosed = !WindowsPoolDic[window].IsOpened;
                 if (!isClosed)
                     WindowsPoolDic[window].OnClose(() => isClosed = true);
@@ -137,9 +144,6 @@ namespace Windows.Core
                     await Task.Yield();
                 WindowsPoolDic[window].IsFocus = false;
             }
-            
-            // The top window is pushed back, leaving it as the only history entry.
-            WindowsHistory.Push(lastWindow);
         }
         
         /// <summary>

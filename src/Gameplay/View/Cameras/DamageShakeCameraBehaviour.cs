@@ -23,14 +23,14 @@ namespace Gameplay.View.Cameras
         private void Start()
         {
             Camera = Camera ? Camera : Camera.main;
-            Spider.Health.OnChanged += OnChangeSpiderHealth;
+            Spider.HealthInternal.OnChanged += OnChangeSpiderHealth;
             Source = new();
             StartSize = CameraEntity.CurrentDescription.Size;
         }
 
         private void OnDestroy()
         {
-            Spider.Health.OnChanged -= OnChangeSpiderHealth;
+            Spider.HealthInternal.OnChanged -= OnChangeSpiderHealth;
             Source?.Cancel();
         }
 

@@ -1,0 +1,8 @@
+public enum CompareOperator
+{
+    Equal,
+    Greater,
+    GreaterOrEqual,
+    Less,
+    LessOrEqual
+}

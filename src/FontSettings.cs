@@ -1,0 +1,8 @@
+using Balance;
+
+/// <summary>
+/// Project-wide font settings asset.
+/// </summary>
+public class FontSettings : BalanceObject
+{
+}

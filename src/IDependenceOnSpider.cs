@@ -1,0 +1,7 @@
+/// <summary>
+/// Gets the spider entity once it exists.
+/// </summary>
+public interface IDependenceOnSpider
+{
+    void SetSpider(SpiderEntity spider);
+}

@@ -1,0 +1,6 @@
+public interface IDialogPrediction
+{
+    bool IsStartPrediction { get; }
+    StoryLocationDescription.Dialog[] Dialog { get; }
+    void SetDirty();
+}

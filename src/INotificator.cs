@@ -1,0 +1,5 @@
+public interface INotificator
+{
+    void Notify(string message);
+    void CloseNotify();
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Shared
+{
+    public static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+                action(item);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The generated world: its tiers ordered by height.
+/// </summary>
+public class WorldMetadata
+{
+    public TierMetadata[] Tiers;
+}

@@ -1,0 +1,8 @@
+// Plain stand-in for a sign-in service: Epic Online Services' ProductUserId (Epic.OnlineServices).
+// Nobody signs in, so none is ever handed out.
+namespace Epic.OnlineServices
+{
+    public class ProductUserId
+    {
+    }
+}
