@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Helpers;
 
 namespace EverydayTools
 {
@@ -11,7 +10,7 @@ namespace EverydayTools
         /// </summary>
         public static T Random<T>(this IEnumerable<T> source)
         {
-            return (source as IList<T> ?? source.ToList()).Random();
+            return Helpers.ListExtensions.Random(source as IList<T> ?? source.ToList());
         }
     }
 }

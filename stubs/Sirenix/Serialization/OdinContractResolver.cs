@@ -1,6 +1,7 @@
 // Part of the Odin Serializer stand-in (Sirenix.Serialization): the member rules of SerializationUtility.
 // Written: instance fields that are public or carry [SerializeField] / [OdinSerialize] (not readonly, not
-// [NonSerialized], not delegates), properties with [OdinSerialize], and the asset name of a UnityEngine.Object.
+// [NonSerialized], not delegates), properties with [OdinSerialize], the asset name of a UnityEngine.Object and the
+// public properties of the engine's types.
 // Objects are made like Odin does: ScriptableObjects by ScriptableObject.CreateInstance, other classes by their
 // parameterless constructor (of any visibility) or, lacking one, uninitialised without running a constructor.
 using System;
@@ -74,8 +75,12 @@ namespace Sirenix.Serialization
             {
                 return true;
             }
-            // The asset name, which Unity keeps beside the serialized fields.
-            return property.Name == "name" && property.DeclaringType == typeof(UnityEngine.Object);
+            // The asset name, which Unity keeps beside the serialized fields, and the settable public properties of the
+            // engine's own types, whose state Unity serializes natively (a collider's size, a clip's length…).
+            return property.Name == "name" && property.DeclaringType == typeof(UnityEngine.Object)
+                || property.DeclaringType.Assembly == typeof(UnityEngine.Object).Assembly
+                && property.DeclaringType.Namespace?.StartsWith("UnityEngine") == true
+                && property.GetSetMethod() != null && property.GetGetMethod() != null;
         }
 
         protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
