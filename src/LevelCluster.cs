@@ -126,9 +126,10 @@ public abstract class LevelCluster<T> : IZoneCluster where T : LevelVeinData
             if (!freeSet.Contains(position))
                 return false;
 
+            // A cluster still being seeded holds no cell yet and claims no bounds.
             var cell = new BoundsInt(position, Vector3Int.zero);
-            return !clusters.Any(x => x != owner && x.ClusterBounds.Intersects(cell))
-                && !newClusters.Any(x => x != owner && x.ClusterBounds.Intersects(cell));
+            return !clusters.Any(x => x != owner && x.ResourcePosition.Count > 0 && x.ClusterBounds.Intersects(cell))
+                && !newClusters.Any(x => x != owner && x.ResourcePosition.Count > 0 && x.ClusterBounds.Intersects(cell));
         };
 
         for (int i = free.Count - 1; i > 0; i--)

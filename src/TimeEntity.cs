@@ -6,7 +6,8 @@ using Zenject;
 /// <summary>
 /// The project-wide game clock: raises OnTick every frame, runs the day (OnDayTick with its progress) until
 /// the night, which lasts until NextDay, and keeps the keyed pause: time stays paused until every key that
-/// paused it has played. A paused or frozen clock stops the game's time scale.
+/// paused it has played. A paused or frozen clock stops the game's time scale. The days run only while a game
+/// session runs: from its PostInit, which starts the first day, until the clock is deinited with the session.
 /// </summary>
 public class TimeEntity : SessionEntityBase, ITickable
 {
@@ -15,6 +16,7 @@ public class TimeEntity : SessionEntityBase, ITickable
 
     private bool IsFreezed;
     private bool IsProgressPaused;
+    private bool IsRunning;
     private float DayTime;
 
     public event Action OnTick;
@@ -37,13 +39,20 @@ public class TimeEntity : SessionEntityBase, ITickable
         Settings = settings;
     }
 
-    public override void Init(Action callBack)
+    public override void PostInit()
     {
+        base.PostInit();
         Day = 0;
         DayTime = 0;
         IsNight = false;
         IsProgressPaused = false;
-        base.Init(callBack);
+        IsRunning = true;
+    }
+
+    public override void Deinit(Action callback)
+    {
+        IsRunning = false;
+        base.Deinit(callback);
     }
 
     /// <summary>
@@ -88,7 +97,7 @@ public class TimeEntity : SessionEntityBase, ITickable
 
     void ITickable.Tick()
     {
-        if (IsInited && !IsNight && !IsProgressPaused && !IsPaused)
+        if (IsRunning && !IsNight && !IsProgressPaused && !IsPaused)
         {
             DayTime += Time.deltaTime;
             OnDayTick?.Invoke(DayProgress);

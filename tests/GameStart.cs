@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Zenject;
 
@@ -22,7 +23,8 @@ public static class GameStart
     }
 
     /// <summary>
-    /// Runs frames until the condition holds; async waits of the game use real time, so this waits for it too.
+    /// Runs frames (with the animators played, as the host does) until the condition holds; async waits of the game use
+    /// real time, so this waits for it too.
     /// </summary>
     public static bool RunUntil(Func<bool> condition, double seconds = 10)
     {
@@ -31,16 +33,13 @@ public static class GameStart
         {
             if (clock.Elapsed.TotalSeconds > seconds)
                 return false;
-            Engine.Step();
+            Program.Step();
         }
         return true;
     }
 
-    private static string FindRoot()
-    {
-        var folder = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(folder, "data")))
-            folder = Path.GetDirectoryName(folder);
-        return folder;
-    }
+    /// <summary>
+    /// The repository holds this source file's folder.
+    /// </summary>
+    private static string FindRoot([CallerFilePath] string source = "") => Path.GetDirectoryName(Path.GetDirectoryName(source));
 }

@@ -21,9 +21,16 @@ namespace Saves
 		}
 
 
+		/// <summary>
+		/// Documents/company/product/Saves; where the system has no documents folder (the path comes
+		/// back empty), the player's data folder, so saves never land in the working directory.
+		/// </summary>
 		public static string GetDirectoryPath()
 		{
-			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), 
+			var documents = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+			if (string.IsNullOrEmpty(documents))
+				return Path.Combine(Application.persistentDataPath, "Saves");
+			return Path.Combine(documents, 
 				Application.companyName, Application.productName, "Saves");
 		}
 	}

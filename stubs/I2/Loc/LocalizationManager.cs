@@ -20,9 +20,8 @@ namespace I2.Loc
         private static string Current = string.Empty;
         private const string SavedLanguageKey = "I2 Language";
 
-        /// <summary>Stand-in API: replaces the loaded languages and terms with those of a terms file, takes the
-        /// saved language, else keeps the current one when the file has it, else switches to the file's first
-        /// language.</summary>
+        /// <summary>Stand-in API: replaces the loaded languages and terms with those of a terms file and takes the
+        /// saved language, else the file's first language.</summary>
         public static void LoadTerms(string jsonPath)
         {
             var source = JsonConvert.DeserializeObject<LanguageSourceData>(File.ReadAllText(jsonPath))
@@ -31,8 +30,8 @@ namespace I2.Loc
             source.Terms ??= new Dictionary<string, string[]>();
             Source = source;
 
-            var kept = Source.FindLanguage(UnityEngine.PlayerPrefs.GetString(SavedLanguageKey, null)) ?? Source.FindLanguage(Current);
-            Current = kept ?? (Source.Languages.Count > 0 ? Source.Languages[0] : string.Empty);
+            var saved = Source.FindLanguage(UnityEngine.PlayerPrefs.GetString(SavedLanguageKey, null));
+            Current = saved ?? (Source.Languages.Count > 0 ? Source.Languages[0] : string.Empty);
             LocalizeAll();
         }
 

@@ -6,7 +6,9 @@
 //   data/scenes/NAME/*.json hold {"objects": [GameObject…]}, built in file-name order into the scene being loaded.
 //   Where a UnityEngine.Object is expected: "NAME" (or {"$asset": "NAME"}) is the asset of that file, and art with no
 //   file (a sprite, clip, tile…) is a blank placeholder of that name; {"$path": "Child/Grandchild"} is an object of the
-//   same prefab or scene ("" is its root); an inline GameObject builds one; an inline object builds that asset.
+//   same prefab or scene ("" is its root; "$component": "T" takes that component of it); an inline GameObject builds
+//   one; an inline object builds that asset. An event's inspector-wired listeners are
+//   {"m_PersistentCalls": [{"Target": {"$path": …, "$component": "T"}, "Method": "Name"}]}.
 //   A component is taken from the GameObject that is found or built.
 using System;
 using System.Collections.Generic;
@@ -58,10 +60,9 @@ namespace Sirenix.Serialization
             var token = JToken.Parse(File.ReadAllText(AssetPath(name)));
             var context = new Context(name);
             asset = context.Create(token, typeof(Object));
-            if (!string.IsNullOrEmpty(asset.name) && asset is ScriptableObject)
-                asset.name = name;
-            else if (string.IsNullOrEmpty(asset.name))
-                asset.name = name;
+            // Like Unity, an asset is named after its file, without the folder.
+            if (asset is ScriptableObject || string.IsNullOrEmpty(asset.name))
+                asset.name = Path.GetFileName(name);
             context.Populate();
             return asset;
         }
@@ -143,7 +144,13 @@ namespace Sirenix.Serialization
                 if (json.TryGetValue("$asset", out var asset))
                     return Create(asset, expected);
                 if (json.TryGetValue("$path", out var path))
-                    return Cast(Find((string)path), expected);
+                {
+                    // "$component" names the component wanted where the field's type does not (e.g. an event's target).
+                    var found = Find((string)path);
+                    return json.TryGetValue("$component", out var component)
+                        ? Cast(found, new OdinTypeBinder().BindToType(null, (string)component))
+                        : Cast(found, expected);
+                }
 
                 var type = json.TryGetValue("$type", out var typeName)
                     ? new OdinTypeBinder().BindToType(null, (string)typeName)
@@ -168,7 +175,7 @@ namespace Sirenix.Serialization
 
             public GameObject Build(JObject json, Transform parent)
             {
-                var name = (string)json["name"] ?? AssetName ?? "GameObject";
+                var name = (string)json["name"] ?? Path.GetFileName(AssetName) ?? "GameObject";
                 GameObject gameObject;
                 if (IsScene)
                 {
@@ -224,12 +231,44 @@ namespace Sirenix.Serialization
                     CurrentRoot = root;
                     var copy = (JObject)fields.DeepClone();
                     copy.Remove("$type");
-                    using (var reader = copy.CreateReader())
-                        Serializer.Populate(reader, target);
+                    // A component listed with no fields (a RectTransform, say) has nothing to fill.
+                    if (copy.HasValues)
+                        using (var reader = copy.CreateReader())
+                            Serializer.Populate(reader, target);
                     CurrentRoot = previousRoot;
                 }
                 foreach (var so in Created)
                     ScriptableObject.Loaded(so);
+            }
+
+            // Like Unity's serializer: a serialized list, array or [Serializable] class the data leaves out is empty, not null.
+            private static void FillDefaults(object target, int depth)
+            {
+                for (var type = target.GetType(); type != null && type != typeof(object); type = type.BaseType)
+                {
+                    foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                        | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        if (field.IsInitOnly || field.GetValue(target) != null
+                            || !field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
+                            continue;
+                        var fieldType = field.FieldType;
+                        object value = null;
+                        if (fieldType.IsArray)
+                            value = Array.CreateInstance(fieldType.GetElementType(), 0);
+                        else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+                            value = Activator.CreateInstance(fieldType);
+                        else if (depth < 5 && fieldType.IsClass && fieldType.IsSerializable && !fieldType.IsAbstract
+                            && fieldType != typeof(string) && !typeof(Object).IsAssignableFrom(fieldType)
+                            && !typeof(Delegate).IsAssignableFrom(fieldType) && fieldType.GetConstructor(Type.EmptyTypes) != null)
+                        {
+                            value = Activator.CreateInstance(fieldType);
+                            FillDefaults(value, depth + 1);
+                        }
+                        if (value != null)
+                            field.SetValue(target, value);
+                    }
+                }
             }
 
             private Object Find(string path)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Application (UnityEngine.CoreModule): only what src/ uses.
-// persistentDataPath is set by the host (Engine.PersistentDataPath); Quit() raises quitting and sets Engine.QuitRequested.
+// persistentDataPath is set by the host (Engine.PersistentDataPath); Quit() raises quitting and sets Engine.QuitRequested,
+// then, as the player does on shutdown, writes the screen state and PlayerPrefs to disk.
 using System;
 using System.IO;
 
@@ -51,6 +52,8 @@ namespace UnityEngine
             {
                 Engine.ReportException(e, null);
             }
+            Screen.Store();
+            PlayerPrefs.Save();
         }
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine's Screen, Resolution and FullScreenMode (UnityEngine.CoreModule): only what src/ uses.
-// A fixed list of resolutions; SetResolution changes the current one.
+// A fixed list of resolutions; SetResolution changes the current one. Like the player, it keeps the window size and
+// mode in PlayerPrefs ("Screenmanager Resolution Width/Height", "Screenmanager Fullscreen mode" = the FullScreenMode
+// value), writes them again on quit, and starts with them after a restart.
 namespace UnityEngine
 {
     public static class Screen
@@ -14,28 +16,45 @@ namespace UnityEngine
             new Resolution(3840, 2160)
         };
 
+        private const string WidthKey = "Screenmanager Resolution Width";
+        private const string HeightKey = "Screenmanager Resolution Height";
+        private const string ModeKey = "Screenmanager Fullscreen mode";
+
         private static Resolution s_Current = new Resolution(1920, 1080);
 
-        public static int width => s_Current.width;
+        private static bool s_Restored;
 
-        public static int height => s_Current.height;
+        public static int width => Current.width;
+
+        public static int height => Current.height;
 
         public static Resolution[] resolutions => (Resolution[])s_Resolutions.Clone();
 
-        public static Resolution currentResolution => s_Current;
+        public static Resolution currentResolution => Current;
 
         private static FullScreenMode s_Mode = FullScreenMode.FullScreenWindow;
 
         public static bool fullScreen
         {
-            get => s_Mode != FullScreenMode.Windowed;
-            set => s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+            get
+            {
+                Restore();
+                return s_Mode != FullScreenMode.Windowed;
+            }
+            set
+            {
+                Restore();
+                s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
+                Store();
+            }
         }
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
+            Restore();
             s_Current = new Resolution(width, height);
             s_Mode = fullscreenMode;
+            Store();
         }
 
         public static void SetResolution(int width, int height, bool fullscreen) =>
@@ -45,6 +64,45 @@ namespace UnityEngine
         {
             s_Current = new Resolution(1920, 1080);
             s_Mode = FullScreenMode.FullScreenWindow;
+            s_Restored = false;
+        }
+
+        private static Resolution Current
+        {
+            get
+            {
+                Restore();
+                return s_Current;
+            }
+        }
+
+        // On first use after a start: the size and mode kept by the last run, if any.
+        private static void Restore()
+        {
+            if (s_Restored)
+            {
+                return;
+            }
+            s_Restored = true;
+            if (PlayerPrefs.HasKey(WidthKey) && PlayerPrefs.HasKey(HeightKey))
+            {
+                s_Current = new Resolution(PlayerPrefs.GetInt(WidthKey), PlayerPrefs.GetInt(HeightKey));
+            }
+            if (PlayerPrefs.HasKey(ModeKey))
+            {
+                s_Mode = PlayerPrefs.GetInt(ModeKey) == (int)FullScreenMode.Windowed
+                    ? FullScreenMode.Windowed
+                    : FullScreenMode.FullScreenWindow;
+            }
+        }
+
+        // Application.Quit writes the state again, as the player does, over what the game may have put in its keys.
+        internal static void Store()
+        {
+            Restore();
+            PlayerPrefs.SetInt(WidthKey, s_Current.width);
+            PlayerPrefs.SetInt(HeightKey, s_Current.height);
+            PlayerPrefs.SetInt(ModeKey, (int)s_Mode);
         }
     }
 

@@ -10,14 +10,15 @@ namespace UnityEngine
         // Normalised viewport rectangle on the screen.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        // The first enabled camera tagged "MainCamera".
+        // The first enabled camera tagged "MainCamera". A camera is an engine component: it counts from the moment its
+        // object is active, before the scripts of a loading scene get their Awake (a SceneContext resolves in its Awake).
         public static Camera main
         {
             get
             {
                 foreach (var camera in FindObjectsOfType<Camera>())
                 {
-                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.gameObject.activeInHierarchy && camera.CompareTag("MainCamera"))
                     {
                         return camera;
                     }

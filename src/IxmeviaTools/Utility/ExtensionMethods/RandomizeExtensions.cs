@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace IxmeviaTools.Utility.ExtensionMethods
 {
-    public static class ListExtensions
+    public static class RandomizeExtensions
     {
         /// <summary>
         /// Shuffles the list in place, every order equally likely.

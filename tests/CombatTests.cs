@@ -1,0 +1,360 @@
+using System;
+using System.Linq;
+using Sirenix.Serialization;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Issue 7, combat: health and damage, turrets and shots, waves and enemy AI, minefield and salute, the boss and the
+/// end game; in the Game scene, through the repository's data.
+/// </summary>
+public class CombatTests
+{
+    private static T Asset<T>(string name) where T : Object => DataAssets.Load<T>(name);
+
+    private static DiContainer StartGame()
+    {
+        var project = GameStart.Boot();
+        var profiles = project.Resolve<ProfileEntityContainer>();
+        profiles.CreateProfile("Tester");
+        profiles.ChooseEntity = profiles.GetFirstProfile();
+        project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
+        // Frames at the real rate while loading, as the loading's waits use real time (the day must not pass meanwhile).
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!project.Resolve<SessionEntitiesInitable>().IsInited && clock.Elapsed.TotalSeconds < 30)
+        {
+            Program.Step();
+            System.Threading.Thread.Sleep(15);
+        }
+        var game = Object.FindObjectOfType<SceneContext>().Container;
+        // The first-steps tutorial freezes time a moment and may bring a first enemy: the tests start once it is done
+        // and its enemy is beaten.
+        Assert.True(GameStart.RunUntil(() => profiles.ChooseEntity.Tutorials.Contains("FirstSteps") && !game.Resolve<TimeEntity>().IsPaused));
+        var foe = game.Resolve<FoeEntity>();
+        foreach (var enemy in foe.EnemyEntities.ToList())
+            HealthActions.Kill(null, enemy, enemy.Position);
+        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 3));
+        return game;
+    }
+
+    // An enemy of the data, kept still (speed modifier -100 %) where a test wants to hit it.
+    private static UnitEntity Spawn(DiContainer game, string enemy, Vector2 at, bool still = true, params Vector3[] path)
+    {
+        var unit = (UnitEntity)game.Resolve<FoeEntity>().CreateEnemy(Asset<EnemyDescription>("Combat/Enemies/" + enemy), at, path);
+        if (still)
+        {
+            unit.SetMovingSpeedModifier(-1);
+            unit.Stop();
+        }
+        return unit;
+    }
+
+    // Frames with the animators played, as the host runs them.
+    private static void Frames(int count)
+    {
+        for (var i = 0; i < count; i++)
+            Program.Step();
+    }
+
+    private static int Count<T>() where T : Object => Object.FindObjectsOfType<T>().Length;
+
+    [Fact]
+    public void HealthTakesArmourOffHitsHealsWithinMaxDiesOnceAndRevives()
+    {
+        var health = new HealthEntity(100, 100, 3, true);
+        int changes = 0, deaths = 0, revivals = 0;
+        health.OnChanged += _ => changes++;
+        health.OnDeath += _ => deaths++;
+        health.OnResurrection += _ => revivals++;
+
+        health.Change(new HealthChangeContext(null, null, -10, default));
+        health.Change(new HealthChangeContext(null, null, -2, default));
+        Assert.Equal(93, health.Current);
+        health.Change(new HealthChangeContext(null, null, 50, default));
+        Assert.Equal(100, health.Current);
+        health.IsImmortal = true;
+        health.Kill(new HealthChangeContext(null, null, 100, default));
+        Assert.True(health.IsAlive);
+        health.IsImmortal = false;
+        health.Kill(new HealthChangeContext(null, null, 100, default));
+        health.Change(new HealthChangeContext(null, null, -10, default));
+        Assert.Equal((0, 1), (health.Current, deaths));
+        health.Revive(null, 0.5f);
+        Assert.Equal((50, 1), (health.Current, revivals));
+        Assert.Equal(4, changes);
+    }
+
+    [Fact]
+    public void AnEnemyTakesDamageAndHealingThenDiesOnceAndRunsItsDeathList()
+    {
+        var game = StartGame();
+        var foe = game.Resolve<FoeEntity>();
+        var crawler = Spawn(game, "Crawler", new Vector2(-30, 20));
+        var deaths = 0;
+        crawler.Health.OnDeath += _ => deaths++;
+
+        HealthActions.Damage((TeamTag)null, crawler, 12, crawler.Position);
+        HealthActions.Heal(null, crawler, 50, crawler.Position);
+        Assert.Equal(30, crawler.Health.Current);
+        HealthActions.Damage((TeamTag)null, crawler, 40, crawler.Position);
+        HealthActions.Damage((TeamTag)null, crawler, 40, crawler.Position);
+
+        Assert.Equal(1, deaths);
+        Assert.DoesNotContain(crawler, foe.EnemyEntities);
+        Assert.True(GameStart.RunUntil(() => crawler.Name == ""));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheMountedTurretAimsWithinItsAngleFiresWhileHeldFasterWithItsTalentAndSwitches()
+    {
+        var game = StartGame();
+        var turrets = game.Resolve<TurretEntity>();
+        var gun = turrets.Turret;
+        Assert.True(turrets.State);
+
+        var point = Object.FindObjectOfType<TurretPoint>().transform.position;
+        InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(point + Vector3.up * 5));
+        Frames(120);
+        Assert.Equal(60, Vector2.Angle(gun.AttackDirection, Vector2.left), 1);
+
+        Assert.InRange(Hold(60), 3, 4);
+        ((ITalentContainer)turrets).SetTalent(Asset<TalentDescription>("Combat/Talents/GunRapidFire"));
+        Assert.InRange(Hold(60), 6, 7);
+
+        var bomber = Asset<TurretDescription>("Combat/Turrets/Bomber");
+        turrets.AddTurret(bomber);
+        SwitchNext(turrets);
+        Assert.Same(bomber, turrets.Turret.Description);
+        Assert.False(gun.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void EachTurretKindFiresItsAttackActionOnHoldOrRelease()
+    {
+        var game = StartGame();
+        var turrets = game.Resolve<TurretEntity>();
+        foreach (var kind in game.Resolve<TurretSettings>().Turrets.Skip(1))
+            turrets.AddTurret(kind);
+        var fired = new System.Collections.Generic.Dictionary<string, (bool Held, int All, bool Falls, bool Laser)>();
+        for (var i = 0; i < 5; i++)
+        {
+            var before = Object.FindObjectsOfType<Projectile>();
+            var lasers = Count<Laser>();
+            InputSystem.Press("<Mouse>/leftButton");
+            Frames(15);
+            var held = Object.FindObjectsOfType<Projectile>().Except(before).Any();
+            InputSystem.Release("<Mouse>/leftButton");
+            Frames(1);
+            var laser = Count<Laser>() > lasers;
+            GameStart.RunUntil(() => false, 0.5);
+            var shots = Object.FindObjectsOfType<Projectile>().Except(before).ToList();
+            var speed = shots.Select(s => s.GetComponent<Rigidbody2D>().velocity.y).ToList();
+            Frames(5);
+            var falls = shots.Count > 0 && shots[0] && shots[0].GetComponent<Rigidbody2D>().velocity.y < speed[0];
+            fired[turrets.Turret.Description.GetType().Name] = (held, shots.Count, falls, laser);
+            SwitchNext(turrets);
+        }
+
+        Assert.Equal((true, 1, false, false), fired["TurretDescription"]);
+        Assert.Equal((true, 1, true, false), fired["BomberDescription"]);
+        Assert.Equal((false, 0, false, true), fired["RailgunDescription"]);
+        Assert.Equal((false, 1, true, false), fired["StakesThrowerDescription"]);
+        Assert.Equal((true, 3, true, false), fired["ClusterGrenadeLauncherDescription"]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ShotsDamageWhatTheyHitUpToTheirPenetrationAndTheOrbZapsWhatIsNear()
+    {
+        var game = StartGame();
+        var turret = game.Resolve<TurretEntity>().Turret;
+        var at = new Vector2(-30, 20);
+        var row = new[] { 2, 4, 6 }.Select(x => Spawn(game, "Crawler", at + Vector2.left * x)).ToArray();
+        float[] Health() => row.Select(u => u.Health.Current).ToArray();
+
+        Asset<ProjectileDescription>("Combat/Shots/Bullet").Launch(at, Vector2.left, turret);
+        Assert.True(GameStart.RunUntil(() => row[0].Health.Current < 30, 2));
+        Frames(30);
+        Assert.Equal(new float[] { 20, 30, 30 }, Health());
+
+        Asset<LaserDescription>("Combat/Shots/RailLaser").Show(at, Vector2.left, 5, 0.6f, 2, false);
+        Assert.Equal(new float[] { 15, 25, 30 }, Health());
+        var crawler = Spawn(game, "Crawler", at + new Vector2(-2, -4));
+        var hive = Spawn(game, "Hive", at + new Vector2(-4, -4));
+        Asset<LaserDescription>("Combat/Shots/RailLaser").Show(at + Vector2.down * 4, Vector2.left, 5, 0.6f, 100, true);
+        Assert.Equal((0f, 75f), (crawler.Health.Current, hive.Health.Current));
+
+        Asset<ExplosionDescription>("Combat/Shots/BombExplosion").Show(row[2].Position, 25, 1);
+        Assert.True(GameStart.RunUntil(() => row[2].Health.Current == 5, 1));
+        Assert.Equal(new float[] { 15, 25, 5 }, Health());
+
+        var orb = (BFGProjectile)Asset<ProjectileDescription>("Combat/Shots/BfgOrb").Launch(row[2].Position + new Vector2(-1, 2.5f), Vector2.left, turret);
+        orb.SetDamage(2);
+        orb.AttackDelay = 0.25f;
+        Assert.True(GameStart.RunUntil(() => row[2].Health.Current <= 1, 2));
+        Assert.True(Count<LinkView>() > 0);
+        Assert.Equal(new float[] { 15, 25 }, Health().Take(2));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ADayEndBringsItsWaveWhichEndsWithItsLastEnemyAndTheDayAdvances()
+    {
+        var game = StartGame();
+        var foe = game.Resolve<FoeEntity>();
+        var time = game.Resolve<TimeEntity>();
+        var waves = new System.Collections.Generic.List<bool>();
+        foe.OnWaveSpawned += waves.Add;
+        var day = time.Day;
+        var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[Math.Min(day, 2)].Wave;
+
+        time.NextNight();
+        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == wave.Enemies.Count, 3));
+        Assert.Equal(new[] { true }, waves);
+        Assert.Equal(wave.Enemies, foe.EnemyEntities.Select(enemy => enemy.Description));
+        foreach (var enemy in foe.EnemyEntities.ToList())
+            HealthActions.Kill(null, enemy, enemy.Position);
+
+        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 3));
+        Assert.Equal((false, day + 1, false), (waves[1], time.Day, time.IsNight));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AWaveWithNoEnemyNearTheHeroIsOver()
+    {
+        var game = StartGame();
+        var foe = game.Resolve<FoeEntity>();
+        var far = Spawn(game, "Crawler", game.Resolve<SpiderEntity>().Position + Vector2.left * 60);
+
+        Assert.True(foe.WaveSpawned);
+        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
+        Assert.DoesNotContain(far, foe.EnemyEntities);
+    }
+
+    [Fact]
+    public void AnEnemyWalksItsPathThenItsAbilitiesAndItsChildrenDieWithIt()
+    {
+        var game = StartGame();
+        var foe = game.Resolve<FoeEntity>();
+        var spider = game.Resolve<SpiderEntity>();
+        var bend = spider.Position + new Vector2(-14, 6);
+        var spitter = Spawn(game, "Spitter", spider.Position + new Vector2(-20, 10), false, bend);
+
+        Assert.True(GameStart.RunUntil(() => Vector2.Distance(spitter.Position, bend) < 0.5f, 5));
+        // Then its ability list: to its waypoint 8 units left of the spider, where it spits at the spider.
+        Assert.True(GameStart.RunUntil(() => Count<Projectile>() > 0, 10));
+        Assert.InRange(Vector2.Distance(spitter.Position, spider.Position + Vector2.left * 8), 0, 0.6f);
+
+        var hive = Spawn(game, "Hive", spider.Position + new Vector2(-16, -8));
+        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 3, 2));
+        var mite = foe.EnemyEntities.Except(new[] { spitter, hive }).Single();
+        Assert.Same(hive, foe.GetParent(mite));
+        Assert.True(GameStart.RunUntil(() => hive.UnitWaypoints.Any(w => Vector2.Distance(mite.Position, w.Position) < 0.6f), 3));
+        HealthActions.Kill(null, hive, hive.Position);
+        Assert.Equal(new IUnitEntity[] { spitter }, foe.EnemyEntities);
+        Assert.True(GameStart.RunUntil(() => hive.Name == "" && mite.Name == "", 3));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void MinesAreThrownAtAWaveAndBlowUpUnderAnEnemyAndTheSalvoFiresOncePerCooldown()
+    {
+        var game = StartGame();
+        var spider = game.Resolve<SpiderEntity>();
+        Asset<MinefieldDescription>("Combat/Abilities/MinefieldDescription").IsUnlocked = true;
+        Spawn(game, "Crawler", spider.Position + new Vector2(-30, 0));
+
+        Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3, 3));
+        var mine = Object.FindObjectsOfType<Mine>()[0];
+        Assert.True(GameStart.RunUntil(() => mine.Position == mine.DeployPosition, 3));
+        Assert.Equal(-0.45f, mine.Position.x, 3);
+        var victim = Spawn(game, "Crawler", mine.Position);
+        Assert.True(GameStart.RunUntil(() => !victim.Health.IsAlive, 2));
+
+        Asset<CascadingSaluteDescription>("Combat/Abilities/CascadingSaluteDescription").IsUnlocked = true;
+        var shots = Count<Projectile>();
+        HealthActions.Damage((TeamTag)null, spider, 60, spider.Position);
+        Assert.Equal(shots + 6, Count<Projectile>());
+        HealthActions.Heal(null, spider, 60, spider.Position);
+        HealthActions.Damage((TeamTag)null, spider, 60, spider.Position);
+        Assert.Equal(shots + 6, Count<Projectile>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void EachBossCountdownSpawnsAPhaseWhosePainPointsShareItsHealthAndTheLastKillsTheSpider()
+    {
+        var game = StartGame();
+        var boss = game.Resolve<BossEntity>();
+        var spider = game.Resolve<SpiderEntity>();
+        var timer = GameObject.Find("BossTimer").GetComponent<TMPro.TMP_Text>();
+        ShortAccess.Build.CheatsEnable = true;
+
+        foreach (var (part, next) in new[] { (50f, "05:00"), (80f, "05:00") })
+        {
+            Engine.PressKey(KeyCode.F4);
+            Assert.True(GameStart.RunUntil(() => boss.IsSpawned, 2));
+            var points = boss.DamagablePoints.Cast<IHealthReceiver>().ToArray();
+            Assert.Equal(new[] { part, part }, points.Select(p => p.Health.Max));
+            HealthActions.Damage((TeamTag)null, boss, 500, default);
+            HealthActions.Damage((TeamTag)null, points[0], part, default);
+            Assert.Equal((part, true), (boss.Health.Current, boss.IsSpawned));
+            HealthActions.Damage((TeamTag)null, points[1], part, default);
+            Assert.False(boss.IsSpawned);
+            Frames(1);
+            Assert.Equal(next, timer.text);
+            Frames(120);
+        }
+
+        Engine.PressKey(KeyCode.F4);
+        Assert.True(GameStart.RunUntil(() => !spider.HealthInternal.IsAlive, 10));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheCoreLightsALampPerKeyAndWithEveryKeyEndsTheBossWithoutTheLaser()
+    {
+        var game = StartGame();
+        var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
+        var spider = game.Resolve<SpiderEntity>();
+        var core = Object.FindObjectOfType<CoreView>();
+        var eyeDeaths = 0;
+        game.Resolve<BossEntity>().OnEyeDeath += () => eyeDeaths++;
+        for (var i = 0; i < 3; i++)
+            profile.AdjustKey();
+
+        spider.Position = core.transform.position;
+        Assert.True(GameStart.RunUntil(() => profile.IsBossDeath, 3));
+        Assert.All(core.GetComponentsInChildren<CoreKeyView>(), lamp => Assert.True(lamp.transform.GetChild(0).gameObject.activeSelf));
+        Assert.True(GameStart.RunUntil(() => eyeDeaths == 1, 20));
+        Assert.True(spider.HealthInternal.IsAlive);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // Holds the fire button for some frames and returns the shots fired.
+    private static int Hold(int frames)
+    {
+        var before = Count<Projectile>();
+        InputSystem.Press("<Mouse>/leftButton");
+        Frames(frames);
+        InputSystem.Release("<Mouse>/leftButton");
+        Frames(1);
+        return Count<Projectile>() - before;
+    }
+
+    // Presses the next-turret key until the switch, with its hide and show animations, is over.
+    private static void SwitchNext(TurretEntity turrets)
+    {
+        var current = turrets.Turret;
+        InputSystem.Press("<Keyboard>/x");
+        Frames(1);
+        InputSystem.Release("<Keyboard>/x");
+        Assert.True(GameStart.RunUntil(() => turrets.Turret != current && !turrets.SwitchingProcess, 2));
+    }
+}

@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Issue 3 (core) in the Game scene: scene loading with the session, the tutorial, weather, camera and world triggers.
+/// </summary>
+public class CoreGameTests
+{
+    [Fact]
+    public void PlayButtonLoadsTheGameThroughLoadingWithItsSessionAndMusicAndTheMenuButtonEndsIt()
+    {
+        var project = GameStart.Boot();
+        ChooseProfile(project);
+        var loading = project.Resolve<LoadSceneEntity>();
+        var session = project.Resolve<SessionEntitiesInitable>();
+        var music = AdvancedAudioManager.Instance.GetComponentsInChildren<AudioChannel>().Single(c => c.ChannelType == ChannelType.Music);
+        var settings = project.Resolve<GameAudioSettings>();
+
+        Windows.Core.WindowsAggregator.SetWindow("Room");
+        Engine.Step();
+        Click("Play");
+        Engine.RunFrames(2);
+        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
+        var player = Object.FindObjectOfType<SceneContext>().Container.Resolve<PlayerEntity>();
+        Assert.Equal(("Game", false, true, true),
+            (SceneManager.GetActiveScene().name, SceneManager.GetSceneByName("Loading").isLoaded, session.IsInited, player.IsInited));
+        Assert.Contains(music.AudioSource.clip, settings.GameplayMusic.Select(m => m.Clip));
+
+        Windows.Core.WindowsAggregator.SetWindow("Pause");
+        Engine.Step();
+        Click("Menu");
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.False(session.IsInited || player.IsInited);
+        Assert.Equal(settings.MainThemeMusic.Clip, music.AudioSource.clip);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TutorialNotYetDoneRunsItsStepsAndIsRecordedDoneAndDoesNotRunAgain()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        var project = GameStart.Boot(folder);
+        ChooseProfile(project);
+        var profile = project.Resolve<ProfileEntityContainer>().ChooseEntity;
+        var time = project.Resolve<TimeEntity>();
+        var dust = profile.DustQuantity;
+        project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
+        Assert.True(GameStart.RunUntil(() => Paced() && Popup() == "Tutorial/Welcome", 30));
+
+        Assert.True(GameStart.RunUntil(() => time.IsPaused, 5));
+        Assert.Equal(("Tutorial/Dust", dust + 50), (Popup(), profile.DustQuantity));
+        Assert.True(GameStart.RunUntil(() => !time.IsPaused, 5));
+        Assert.Equal((null, true), (Popup(), profile.Tutorials.Contains("FirstSteps")));
+        var foe = Object.FindObjectOfType<SceneContext>().Container.Resolve<FoeEntity>();
+        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 1, 5));
+
+        var loading = project.Resolve<LoadSceneEntity>();
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
+        loading.LoadSceneAsync("Menu", false);
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
+        var game = StartGame(GameStart.Boot(folder), false);
+        Engine.RunFrames(200);
+        Assert.Equal((null, dust + 50), (Popup(), game.Resolve<ProfileEntityContainer>().ChooseEntity.DustQuantity));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WeatherChangesAfterItsCooldownOnceTheHeroIsPastItsPositionAndTheTierParallaxFollows()
+    {
+        var project = GameStart.Boot();
+        project.Resolve<WeatherSetting>().Cooldown = 1;
+        var game = StartGame(project);
+        var parallax = Object.FindObjectsOfType<TierParallax>().Single();
+        var changes = new System.Collections.Generic.List<WeatherType>();
+        parallax.OnChangeWeather += changes.Add;
+        var hero = game.Resolve<PlayerEntity>().HeroEntity;
+
+        Engine.RunFrames(90);
+        Assert.Empty(changes);
+        hero.Position = new Vector2(project.Resolve<WeatherSetting>().WeatherChangePosX + 4, hero.Position.y);
+        Engine.RunFrames(2);
+        Assert.Equal(new[] { parallax.CurrentWeather }, changes);
+        Engine.RunFrames(40);
+        Assert.Single(changes);
+        Engine.RunFrames(30);
+        Assert.Equal(2, changes.Count);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void NightFramingOfTheBaseOutranksTheSpiderWithGlideAndZoomAndADamageShakeAddsOnTop()
+    {
+        var game = StartGame();
+        var camera = game.Resolve<Gameplay.CameraEntity>();
+        var spider = game.Resolve<SpiderEntity>();
+        var view = Camera.main;
+        var framing = spider.Position + new Vector2(0, 3);
+        Assert.Equal((camera.CurrentDescription.Size, framing), (view.orthographicSize, (Vector2)view.transform.position));
+
+        UnityEngine.Random.InitState(1);
+        spider.HealthInternal.Change(new HealthChangeContext(null, spider, -5, spider.Position));
+        Assert.True(GameStart.RunUntil(() => camera.AdditivePosition.magnitude > 0.05f, 2));
+        Assert.True(GameStart.RunUntil(() => Vector2.Distance(framing, view.transform.position) > 0.05f, 2));
+
+        game.Resolve<TimeEntity>().NextNight();
+        var point = GameObject.Find("BaseNightView/Point").transform.position;
+        Engine.RunFrames(10);
+        Assert.Equal("BaseNightCamera", camera.CurrentDescription.name);
+        Assert.InRange(view.orthographicSize, 12.5f, 15.5f);
+        Assert.True(GameStart.RunUntil(() => Vector2.Distance(point, view.transform.position) < 0.1f, 5));
+        Assert.Equal(16, view.orthographicSize);
+
+        game.Resolve<TimeEntity>().NextDay();
+        Engine.RunFrames(2);
+        Assert.NotEqual("BaseNightCamera", camera.CurrentDescription.name);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void CoreAndEndgameZonesMarkTheProfileAndTheNpcGlowsWhileTheHeroIsNearWithADialogThatAdvancesAndCloses()
+    {
+        var game = StartGame();
+        var factory = game.Resolve<InjectedCreatingPrefabsFactory>();
+        var hero = game.Resolve<PlayerEntity>().HeroEntity;
+        var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
+        var start = hero.Position;
+        GameObject Place(string prefab, float x) =>
+            factory.Instantiate(Sirenix.Serialization.DataAssets.Load<GameObject>(prefab), (Vector3)(start + new Vector2(x, 0)));
+        var core = Place("Core/CoreChamber", -30);
+        var endgame = Place("Core/EndgameZone", -40);
+        var npc = Place("Core/NpcDialog", -50);
+        npc.GetComponent<DialogTrigger>().Init(new System.Collections.Generic.List<StoryLocationDescription.Dialog>
+        {
+            new StoryLocationDescription.Dialog { Key = "Story/Hello" },
+            new StoryLocationDescription.Dialog { Key = "Story/Reply", IsPlayerSpeak = true }
+        });
+        Engine.Step();
+
+        Visit(hero, core.transform.position);
+        Assert.True(profile.IsCoreFind && !profile.IsEndGame);
+        Visit(hero, endgame.transform.position);
+        Assert.True(profile.IsEndGame);
+
+        var glow = npc.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Glow").gameObject;
+        var prompt = npc.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Prompt").gameObject;
+        Assert.False(glow.activeSelf || prompt.activeSelf);
+        Visit(hero, npc.transform.position);
+        Assert.True(glow.activeSelf && prompt.activeSelf);
+        var text = npc.GetComponentInChildren<LocalizedTextMeshProUGUI>(true);
+        Press("<Keyboard>/e");
+        Assert.Equal((true, "Story/Hello"), (text.isActiveAndEnabled, text.Id));
+        Press("<Keyboard>/space");
+        Assert.Equal("Story/Reply", text.Id);
+        Press("<Keyboard>/space");
+        Assert.Equal((false, true), (text.isActiveAndEnabled, profile.LastNoteKeys.Contains("Story/Hello")));
+
+        Visit(hero, start);
+        Assert.False(glow.activeSelf || prompt.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    private static void Visit(IUnitEntity hero, Vector2 position)
+    {
+        hero.Position = position;
+        Engine.RunFrames(3);
+    }
+
+    private static void Press(string control)
+    {
+        UnityEngine.InputSystem.InputSystem.Press(control);
+        Engine.Step();
+        UnityEngine.InputSystem.InputSystem.Release(control);
+        Engine.RunFrames(3);
+    }
+
+    /// <summary>
+    /// Boots and loads the Game scene with its session. A new profile has its tutorials done here unless the test is
+    /// about them, so they don't freeze time in it.
+    /// </summary>
+    private static DiContainer StartGame(string folder = null) => StartGame(GameStart.Boot(folder));
+
+    private static DiContainer StartGame(DiContainer project, bool tutorialsDone = true)
+    {
+        ChooseProfile(project);
+        var profile = project.Resolve<ProfileEntityContainer>().ChooseEntity;
+        if (tutorialsDone && profile.Tutorials.Count == 0)
+            project.Resolve<TutorialSettings>().Tutorials.ForEach(profile.SaveTutorial);
+        var loading = project.Resolve<LoadSceneEntity>();
+        loading.LoadSceneAsync("Game", true);
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
+        Assert.True(project.Resolve<SessionEntitiesInitable>().IsInited);
+        return Object.FindObjectOfType<SceneContext>().Container;
+    }
+
+    /// <summary>
+    /// Keeps a frame to the player's pace, as the loading and the menu wait in real time.
+    /// </summary>
+    private static bool Paced()
+    {
+        System.Threading.Thread.Sleep(16);
+        return true;
+    }
+
+    /// <summary>
+    /// Takes the player's moment in the menu (its own waits use real time) and the first profile, new on a new folder.
+    /// </summary>
+    private static void ChooseProfile(DiContainer project)
+    {
+        var frames = 0;
+        GameStart.RunUntil(() => Paced() && ++frames > 10);
+        var profiles = project.Resolve<ProfileEntityContainer>();
+        if (profiles.GetFirstProfile() == null)
+            profiles.CreateProfile("Tester");
+        profiles.ChooseEntity = profiles.GetFirstProfile();
+    }
+
+    private static void Click(string button) =>
+        Object.FindObjectsOfType<LoadSceneButton>().Single(b => b.name == button).GetComponent<Button>().onClick.Invoke();
+
+    private static string Popup() =>
+        Object.FindObjectsOfType<LocalizedTextMeshProUGUI>().FirstOrDefault(t => t.name.StartsWith("TutorialMessage"))?.Id;
+}
