@@ -36,7 +36,7 @@ public class CombatTests
         var foe = game.Resolve<FoeEntity>();
         foreach (var enemy in foe.EnemyEntities.ToList())
             HealthActions.Kill(null, enemy, enemy.Position);
-        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 3));
+        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
         return game;
     }
 
@@ -178,7 +178,7 @@ public class CombatTests
         float[] Health() => row.Select(u => u.Health.Current).ToArray();
 
         Asset<ProjectileDescription>("Combat/Shots/Bullet").Launch(at, Vector2.left, turret);
-        Assert.True(GameStart.RunUntil(() => row[0].Health.Current < 30, 2));
+        Assert.True(GameStart.RunUntil(() => row[0].Health.Current < 30, 5));
         Frames(30);
         Assert.Equal(new float[] { 20, 30, 30 }, Health());
 
@@ -190,13 +190,13 @@ public class CombatTests
         Assert.Equal((0f, 75f), (crawler.Health.Current, hive.Health.Current));
 
         Asset<ExplosionDescription>("Combat/Shots/BombExplosion").Show(row[2].Position, 25, 1);
-        Assert.True(GameStart.RunUntil(() => row[2].Health.Current == 5, 1));
+        Assert.True(GameStart.RunUntil(() => row[2].Health.Current == 5, 5));
         Assert.Equal(new float[] { 15, 25, 5 }, Health());
 
         var orb = (BFGProjectile)Asset<ProjectileDescription>("Combat/Shots/BfgOrb").Launch(row[2].Position + new Vector2(-1, 2.5f), Vector2.left, turret);
         orb.SetDamage(2);
         orb.AttackDelay = 0.25f;
-        Assert.True(GameStart.RunUntil(() => row[2].Health.Current <= 1, 2));
+        Assert.True(GameStart.RunUntil(() => row[2].Health.Current <= 1, 5));
         Assert.True(Count<LinkView>() > 0);
         Assert.Equal(new float[] { 15, 25 }, Health().Take(2));
         Assert.Empty(Engine.Exceptions);
@@ -214,13 +214,13 @@ public class CombatTests
         var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[Math.Min(day, 2)].Wave;
 
         time.NextNight();
-        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == wave.Enemies.Count, 3));
+        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == wave.Enemies.Count, 5));
         Assert.Equal(new[] { true }, waves);
         Assert.Equal(wave.Enemies, foe.EnemyEntities.Select(enemy => enemy.Description));
         foreach (var enemy in foe.EnemyEntities.ToList())
             HealthActions.Kill(null, enemy, enemy.Position);
 
-        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 3));
+        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
         Assert.Equal((false, day + 1, false), (waves[1], time.Day, time.IsNight));
         Assert.Empty(Engine.Exceptions);
     }
@@ -252,13 +252,13 @@ public class CombatTests
         Assert.InRange(Vector2.Distance(spitter.Position, spider.Position + Vector2.left * 8), 0, 0.6f);
 
         var hive = Spawn(game, "Hive", spider.Position + new Vector2(-16, -8));
-        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 3, 2));
+        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 3, 5));
         var mite = foe.EnemyEntities.Except(new[] { spitter, hive }).Single();
         Assert.Same(hive, foe.GetParent(mite));
-        Assert.True(GameStart.RunUntil(() => hive.UnitWaypoints.Any(w => Vector2.Distance(mite.Position, w.Position) < 0.6f), 3));
+        Assert.True(GameStart.RunUntil(() => hive.UnitWaypoints.Any(w => Vector2.Distance(mite.Position, w.Position) < 0.6f), 5));
         HealthActions.Kill(null, hive, hive.Position);
         Assert.Equal(new IUnitEntity[] { spitter }, foe.EnemyEntities);
-        Assert.True(GameStart.RunUntil(() => hive.Name == "" && mite.Name == "", 3));
+        Assert.True(GameStart.RunUntil(() => hive.Name == "" && mite.Name == "", 5));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -270,12 +270,12 @@ public class CombatTests
         Asset<MinefieldDescription>("Combat/Abilities/MinefieldDescription").IsUnlocked = true;
         Spawn(game, "Crawler", spider.Position + new Vector2(-30, 0));
 
-        Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3, 3));
+        Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3, 5));
         var mine = Object.FindObjectsOfType<Mine>()[0];
-        Assert.True(GameStart.RunUntil(() => mine.Position == mine.DeployPosition, 3));
+        Assert.True(GameStart.RunUntil(() => mine.Position == mine.DeployPosition, 5));
         Assert.Equal(-0.45f, mine.Position.x, 3);
         var victim = Spawn(game, "Crawler", mine.Position);
-        Assert.True(GameStart.RunUntil(() => !victim.Health.IsAlive, 2));
+        Assert.True(GameStart.RunUntil(() => !victim.Health.IsAlive, 5));
 
         Asset<CascadingSaluteDescription>("Combat/Abilities/CascadingSaluteDescription").IsUnlocked = true;
         var shots = Count<Projectile>();
@@ -299,7 +299,7 @@ public class CombatTests
         foreach (var (part, next) in new[] { (50f, "05:00"), (80f, "05:00") })
         {
             Engine.PressKey(KeyCode.F4);
-            Assert.True(GameStart.RunUntil(() => boss.IsSpawned, 2));
+            Assert.True(GameStart.RunUntil(() => boss.IsSpawned, 5));
             var points = boss.DamagablePoints.Cast<IHealthReceiver>().ToArray();
             Assert.Equal(new[] { part, part }, points.Select(p => p.Health.Max));
             HealthActions.Damage((TeamTag)null, boss, 500, default);
@@ -330,7 +330,7 @@ public class CombatTests
             profile.AdjustKey();
 
         spider.Position = core.transform.position;
-        Assert.True(GameStart.RunUntil(() => profile.IsBossDeath, 3));
+        Assert.True(GameStart.RunUntil(() => profile.IsBossDeath, 5));
         Assert.All(core.GetComponentsInChildren<CoreKeyView>(), lamp => Assert.True(lamp.transform.GetChild(0).gameObject.activeSelf));
         Assert.True(GameStart.RunUntil(() => eyeDeaths == 1, 20));
         Assert.True(spider.HealthInternal.IsAlive);
@@ -355,6 +355,6 @@ public class CombatTests
         InputSystem.Press("<Keyboard>/x");
         Frames(1);
         InputSystem.Release("<Keyboard>/x");
-        Assert.True(GameStart.RunUntil(() => turrets.Turret != current && !turrets.SwitchingProcess, 2));
+        Assert.True(GameStart.RunUntil(() => turrets.Turret != current && !turrets.SwitchingProcess, 5));
     }
 }

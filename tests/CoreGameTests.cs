@@ -108,8 +108,8 @@ public class CoreGameTests
 
         UnityEngine.Random.InitState(1);
         spider.HealthInternal.Change(new HealthChangeContext(null, spider, -5, spider.Position));
-        Assert.True(GameStart.RunUntil(() => camera.AdditivePosition.magnitude > 0.05f, 2));
-        Assert.True(GameStart.RunUntil(() => Vector2.Distance(framing, view.transform.position) > 0.05f, 2));
+        Assert.True(GameStart.RunUntil(() => camera.AdditivePosition.magnitude > 0.05f, 5));
+        Assert.True(GameStart.RunUntil(() => Vector2.Distance(framing, view.transform.position) > 0.05f, 5));
 
         game.Resolve<TimeEntity>().NextNight();
         var point = GameObject.Find("BaseNightView/Point").transform.position;

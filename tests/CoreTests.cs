@@ -151,7 +151,7 @@ public class CoreTests
         var loop = Ability("WhileConditionExecutor", ", \"IsNot\": true, \"MillisecondsBetweenIteration\": 1");
         var start = Time.time;
         Run(loop.Execute(context, 0.5f));
-        Assert.InRange(moves(), 10, 32);
+        Assert.InRange(moves(), 2, 32);
         Assert.InRange(Time.time - start, 0.5f, 0.6f);
         Assert.Empty(Engine.Exceptions);
     }

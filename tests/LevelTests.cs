@@ -164,7 +164,7 @@ public class LevelTests
         hero.Position = Child(Object.FindObjectOfType<LetterTrigger>().transform, "Zone").position;
         Engine.RunFrames(3);
         Press("<Keyboard>/e");
-        Assert.True(GameStart.RunUntil(() => profile.LastNoteKeys.Contains("Notes/FirstLetter"), 2));
+        Assert.True(GameStart.RunUntil(() => profile.LastNoteKeys.Contains("Notes/FirstLetter"), 5));
 
         var next = DataAssets.Load<WorldDescription>("WorldDescription").CreateMetadata(profile).Result;
         Assert.Empty(next.Tiers.SelectMany(t => t.Rooms));

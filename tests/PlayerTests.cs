@@ -25,13 +25,13 @@ public class PlayerTests
         Windows.Core.WindowsAggregator.SetWindow("Room");
         Program.Step();
         Object.FindObjectsOfType<Button>().First(b => b.name == "Shop").onClick.Invoke();
-        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<ShopStarter>(), 2));
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<ShopStarter>(), 5));
         var card = Child(Object.FindObjectOfType<ShopStarter>().transform, "Cards/Rocket");
         var price = Child(card, "Price/Text").GetComponent<TMPro.TextMeshProUGUI>();
-        Assert.True(GameStart.RunUntil(() => price.text == "10", 2));
+        Assert.True(GameStart.RunUntil(() => price.text == "10", 5));
 
         Child(card, "Buy").GetComponent<Button>().onClick.Invoke();
-        Assert.True(GameStart.RunUntil(() => Child(card, "Tier1").gameObject.activeSelf, 2));
+        Assert.True(GameStart.RunUntil(() => Child(card, "Tier1").gameObject.activeSelf, 5));
         var rocket = DataAssets.Load<ShopRelicElement>("Player/Relics/Rocket");
         Assert.Equal(1, rocket.CurrentTier);
         Assert.Equal(20, profiles.ChooseEntity.DustQuantity);

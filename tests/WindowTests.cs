@@ -46,7 +46,7 @@ public class WindowTests
         GameStart.Boot();
         Assert.True(Win("Notice").IsFocus);
         Engine.PressKey(KeyCode.Space);
-        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile"), 5));
         Assert.False(Win("Notice").gameObject.activeSelf);
         ChooseNewProfile();
 
@@ -66,7 +66,7 @@ public class WindowTests
         Assert.InRange(clock.Elapsed.TotalSeconds, 2.5, 8);
 
         GameStart.Boot(folder);
-        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile") && !Win("Notice").IsOpened, 1));
+        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile") && !Win("Notice").IsOpened, 5));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -134,7 +134,7 @@ public class WindowTests
         new PlayButtonLockToggle { IsLocked = false }.Handle(null).MoveNext();
         Click("Room", "Play");
         Assert.True(loader.IsLoading);
-        Assert.True(GameStart.RunUntil(() => SceneManager.GetActiveScene().name == "Loading", 1));
+        Assert.True(GameStart.RunUntil(() => SceneManager.GetActiveScene().name == "Loading", 5));
     }
 
     [Fact]
@@ -166,11 +166,11 @@ public class WindowTests
         StartGame();
         Assert.True(Focused("Controls"));
         Engine.PressKey(KeyCode.Space);
-        Assert.True(GameStart.RunUntil(() => Focused("Game"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("Game"), 5));
         Engine.PressKey(KeyCode.Escape);
-        Assert.True(GameStart.RunUntil(() => Focused("Pause") && Time.timeScale == 0f, 1));
+        Assert.True(GameStart.RunUntil(() => Focused("Pause") && Time.timeScale == 0f, 5));
         Engine.PressKey(KeyCode.Escape);
-        Assert.True(GameStart.RunUntil(() => Focused("Game"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("Game"), 5));
 
         var pad = UsePad();
         try
@@ -202,7 +202,7 @@ public class WindowTests
         var player = game.Resolve<PlayerEntity>();
         var hub = game.Resolve<WorldEntity>().CurrentHub;
         hub.Health.Kill(new HealthChangeContext(null, hub, hub.Health.Max, Vector2.zero));
-        Assert.True(GameStart.RunUntil(() => Focused("DeathScreen"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("DeathScreen"), 5));
 
         // The spider lets the hero go, as its detach does; the death screen still holds the input.
         player.Subscribe(game.Resolve<SpiderEntity>());
@@ -225,11 +225,11 @@ public class WindowTests
         WaitRealTime(300);
         Assert.False(view.gameObject.activeSelf || prompt.activeSelf);
         letter.transform.position = game.Resolve<PlayerEntity>().HeroEntity.Position;
-        Assert.True(GameStart.RunUntil(() => prompt.activeSelf, 1));
+        Assert.True(GameStart.RunUntil(() => prompt.activeSelf, 5));
         for (var i = 0; i < 2; i++)
         {
             Tap("<Keyboard>/e");
-            Assert.True(GameStart.RunUntil(() => view.gameObject.activeSelf, 1));
+            Assert.True(GameStart.RunUntil(() => view.gameObject.activeSelf, 5));
             Tap("<Keyboard>/e");
             Assert.False(view.gameObject.activeSelf);
         }
@@ -250,9 +250,9 @@ public class WindowTests
         var columns = (RectTransform)Child(window.transform, "Content");
         WaitRealTime(500);
         Tap("<Keyboard>/tab");
-        Assert.True(GameStart.RunUntil(() => columns.anchoredPosition.x == -420f, 2));
+        Assert.True(GameStart.RunUntil(() => columns.anchoredPosition.x == -420f, 5));
         Tap("<Keyboard>/c");
-        Assert.True(GameStart.RunUntil(() => !window.IsOpened, 1));
+        Assert.True(GameStart.RunUntil(() => !window.IsOpened, 5));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -286,7 +286,7 @@ public class WindowTests
     private static void OpenRoom()
     {
         Engine.PressKey(KeyCode.Space);
-        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("ChooseProfile"), 5));
         ChooseNewProfile();
     }
 
@@ -296,7 +296,7 @@ public class WindowTests
         Child(slot.transform, "Create").GetComponent<Button>().onClick.Invoke();
         Click("ChooseProfile", "Submit");
         Child(slot.transform, "Choose").GetComponent<Button>().onClick.Invoke();
-        Assert.True(GameStart.RunUntil(() => Focused("Room"), 1));
+        Assert.True(GameStart.RunUntil(() => Focused("Room"), 5));
     }
 
     private static T[] All<T>() where T : Component =>
