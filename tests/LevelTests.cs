@@ -210,7 +210,7 @@ public class LevelTests
         Assert.True(GameStart.RunUntil(() => world.CurrentBranch == cave && spider.CurrentStatus == SpiderEntity.SpiderStatus.CanDocking, 5));
         Press("<Keyboard>/f");
         var enter = cave.GetCellPosition(cave.EnterPosition);
-        Assert.True(GameStart.RunUntil(() => PlayAnimations() && spider.CurrentStatus == SpiderEntity.SpiderStatus.Immobilized
+        Assert.True(GameStart.RunUntil(() => spider.CurrentStatus == SpiderEntity.SpiderStatus.Immobilized
             && !cave.TryGetBlock(enter, out _), 10));
 
         var seismic = DataAssets.Load<SeismicGeneratorShopAbilityDescription>("SeismicGeneratorShopAbilityDescription");
@@ -279,30 +279,9 @@ public class LevelTests
         foreach (var tutorial in project.Resolve<TutorialSettings>().Tutorials)
             profiles.ChooseEntity.SaveTutorial(tutorial);
         project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
-        Assert.True(GameStart.RunUntil(() => PlayAnimations() && project.Resolve<SessionEntitiesInitable>().IsInited, 30));
+        Assert.True(GameStart.RunUntil(() => project.Resolve<SessionEntitiesInitable>().IsInited, 30));
         return Object.FindObjectOfType<SceneContext>().Container;
     }
-
-    /// <summary>
-    /// Plays the engine's part for the animators: a state the spider or its drill is sent to by a trigger is entered
-    /// and left at once.
-    /// </summary>
-    private static bool PlayAnimations()
-    {
-        foreach (var animator in Object.FindObjectsOfType<Animator>())
-            foreach (var (trigger, enter, exit) in States.Where(x => animator.GetBool(x.Trigger)))
-            {
-                animator.ResetTrigger(trigger);
-                var broadcaster = ScriptableObject.CreateInstance<StateMachineBroadcaster>();
-                if (enter != null)
-                    broadcaster.OnStateEnter(animator, new AnimatorStateInfo(enter), 0);
-                broadcaster.OnStateExit(animator, new AnimatorStateInfo(exit), 0);
-            }
-        return true;
-    }
-
-    private static readonly (string Trigger, string Enter, string Exit)[] States =
-        { ("OnUndock", null, "Undocking"), ("OnDock", "DockingRay", "Docking"), ("Enable", null, "Enabled"), ("Disable", null, "Disabled") };
 
     private static void Press(string control)
     {

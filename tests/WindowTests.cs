@@ -191,7 +191,7 @@ public class WindowTests
         var loader = ProjectContext().Resolve<LoadSceneEntity>();
         Assert.True(GameStart.RunUntil(() => Focused("Room") && !loader.IsLoading, 10));
         Click("Room", "Play");
-        Assert.True(GameStart.RunUntil(() => PlayUndocking() && Focused("Game"), 30));
+        Assert.True(GameStart.RunUntil(() => Focused("Game"), 30));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -265,22 +265,9 @@ public class WindowTests
         var project = GameStart.Boot();
         OpenRoom();
         Click("Room", "Play");
-        Assert.True(GameStart.RunUntil(() => PlayUndocking() && project.Resolve<SessionEntitiesInitable>().IsInited
+        Assert.True(GameStart.RunUntil(() => project.Resolve<SessionEntitiesInitable>().IsInited
             && !project.Resolve<LoadSceneEntity>().IsLoading, 30));
         return UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
-    }
-
-    /// <summary>
-    /// Plays the engine's part for the spider's animator: the undocking state it is sent to is left at once.
-    /// </summary>
-    private static bool PlayUndocking()
-    {
-        foreach (var animator in UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.GetBool("OnUndock")))
-        {
-            animator.ResetTrigger("OnUndock");
-            ScriptableObject.CreateInstance<StateMachineBroadcaster>().OnStateExit(animator, new AnimatorStateInfo("Undocking"), 0);
-        }
-        return true;
     }
 
     private static void OpenRoom()
