@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Physics.Triggers;
+using Zenject;
 
 /// <summary>
 /// Relays scrap events and plays the harvester's feedback when one is registered.
@@ -13,19 +14,24 @@ public class ScrapProvider : SessionEntityBase
 
     private Harvest Harvest;
 
+    [Inject]
+    private ProfileEntityContainer Profiles;
+
     public void InitView(Harvest harvest)
     {
         Harvest = harvest;
     }
 
     /// <summary>
-    /// Raises events only for entities flagged as relics. For null or non-relic entities it does
-    /// nothing.
+    /// Raises events only for entities flagged as relics, and records the relic on the chosen
+    /// profile, which opens the shop tiers planned on it and stops its generation. For null or
+    /// non-relic entities it does nothing.
     /// </summary>
     public void NotifyScrap(ResourceEntity relic)
     {
         if (relic != null && relic.IsRelic)
         {
+            Profiles.ChooseEntity.LockedGenerationRelics.Add(relic.Relic.Name);
             OnScrapRelic(relic.Relic);
             OnScrapEntity(relic);
             Harvest?.OnScrap();
