@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Sirenix.Serialization;
 using UnityEngine;
@@ -13,19 +14,14 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class PlayerTests
 {
-    // Job 9: in the menu's relic shop, buying a relic tier with dust raises the tier, saves it in the profile and redraws
-    // the card; a tier the dust does not cover is refused.
+    // Job 9: in the relic shop of the profile's Room, buying a relic tier with dust raises the tier, saves it in the
+    // profile and redraws the card; a tier the dust does not cover is refused.
     [Fact]
     public void RelicShopSellsTierForDust()
     {
         var project = GameStart.Boot();
         var profiles = project.Resolve<ProfileEntityContainer>();
-        profiles.ChooseEntity = profiles.GetProfiles()[profiles.CreateProfile("Tester")];
-        profiles.ChooseEntity.AdjustDust(30);
-        Windows.Core.WindowsAggregator.SetWindow("Room");
-        Program.Step();
-        Object.FindObjectsOfType<Button>().First(b => b.name == "Shop").onClick.Invoke();
-        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<ShopStarter>(), 5));
+        ChooseInRoom(0).AdjustDust(30);
         var card = Child(Object.FindObjectOfType<ShopStarter>().transform, "Cards/Rocket");
         var price = Child(card, "Price/Text").GetComponent<TMPro.TextMeshProUGUI>();
         Assert.True(GameStart.RunUntil(() => price.text == "10", 5));
@@ -140,7 +136,8 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 5: the spider moves, docks at the entrance, drills the cave open, and the pilot detaches and attaches.
+    // Job 5: the spider moves while a key is held and stops when it is released, docks at the entrance, drills the cave
+    // open, and the pilot detaches and attaches.
     [Fact]
     public void SpiderMovesDocksDrillsCaveAndSwapsPilot()
     {
@@ -150,7 +147,13 @@ public class PlayerTests
         var branch = scene.Resolve<WorldEntity>().CurrentBranch;
         var start = spider.Position;
         Hold("<Keyboard>/w", 30);
-        Assert.True(spider.Position.y > start.y + 1);
+        var up = spider.Position;
+        Assert.True(up.y > start.y + 1);
+        for (var i = 0; i < 30; i++)
+            Program.Step();
+        Assert.Equal(up, spider.Position);
+        Hold("<Keyboard>/s", 30);
+        Assert.True(spider.Position.y < up.y - 1);
 
         var opened = false;
         spider.onCaveOpening += () => opened = true;
@@ -204,7 +207,7 @@ public class PlayerTests
     [Fact]
     public void SpiderShieldTakesHitsBeforeHullAndDeathOpensDeathScreen()
     {
-        var scene = StartGame("Player/Relics/SpiderArmor");
+        var scene = StartGame("SpiderArmor");
         var spider = scene.Resolve<SpiderEntity>();
         var hub = Object.FindObjectOfType<HubContactReceiver>();
         var enemy = new Enemy();
@@ -244,15 +247,28 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 10: every owned relic gets a HUD icon; its key fires the ability and the icon cools down.
+    // Job 10: relics bought in the Room reach the runs of their profile after a restart, the shop not shown again: each
+    // owned relic gets a HUD icon, its key fires the ability and the icon cools down, the rocket flies at the enemies, the
+    // tesla coil's arcs hit those in range and a press during its cooldown is refused, a spider relic gives its stat; another profile's run
+    // has none of them.
     [Fact]
-    public void HudKeysFireOwnedRelicAbilitiesAndCoolDown()
+    public void BoughtRelicsReachTheRunsOfTheirProfileAndTheirKeysFireThem()
     {
-        var scene = StartGame("Player/Relics/Rocket", "Player/Relics/DashUp", "Player/Relics/DashDown", "Player/Relics/ShockWave",
-            "Player/Relics/TeslaCoil");
+        var save = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        GameStart.Boot(save);
+        ChooseInRoom(0);
+        Click("Profiles");
+        ChooseInRoom(1).AdjustDust(80);
+        foreach (var relic in new[] { "Rocket", "DashUp", "DashDown", "ShockWave", "TeslaCoil", "SpiderHull" })
+            Click("Cards/" + relic + "/Buy");
+        Click("Quit");
+
+        GameStart.Boot(save);
+        ChooseInRoom(1);
+        var scene = Play();
         var spider = scene.Resolve<SpiderEntity>();
-        var panel = Object.FindObjectOfType<AbilitiesHolder>().transform.Cast<Transform>().First(t => t.name == "Panel");
-        var icons = panel.Cast<Transform>().Select(t => Child(t, "Icon").GetComponent<Image>()).ToList();
+        Assert.Equal(125, spider.HealthInternal.Max);
+        var icons = Icons();
         Assert.Equal(5, icons.Count);
 
         var start = spider.Position.y;
@@ -267,6 +283,61 @@ public class PlayerTests
         for (var i = 0; i < 60; i++)
             Program.Step();
         Assert.InRange(shockWave.fillAmount, 0.02f, 0.1f);
+
+        var foe = scene.Resolve<FoeEntity>();
+        var enemies = new[] { -1.3f, 1.3f }.Select(x => (UnitEntity)foe.CreateEnemy(DataAssets.Load<EnemyDescription>("Combat/Enemies/Crawler"),
+            spider.Position + new Vector2(x, 0), Array.Empty<Vector3>())).ToList();
+        Program.Step();
+        Press("<Keyboard>/1");
+        Assert.NotNull(Object.FindObjectOfType<Rocket>());
+        Press("<Keyboard>/6");
+        Assert.True(Run(() => enemies.All(e => e.Health.Current < e.Health.Max), 3));
+        var cooling = icons[4].fillAmount;
+        Press("<Keyboard>/6");
+        Assert.True(icons[4].fillAmount >= cooling);
+
+        BackToRoom();
+        Click("Profiles");
+        ChooseInRoom(0);
+        Play();
+        Assert.Empty(Icons());
+        Assert.Equal(100, Object.FindObjectOfType<SceneContext>().Container.Resolve<SpiderEntity>().HealthInternal.Max);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // Job 9: a relic found in the world and brought to the harvester is recorded on the profile, which keeps it after a
+    // restart: the shop tier planned on it, not available before, can then be bought in the Room.
+    [Fact]
+    public void FoundRelicIsRecordedAndOpensTheShopTierPlannedOnIt()
+    {
+        var save = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        GameStart.Boot(save);
+        ChooseInRoom(0).AdjustDust(40);
+        Click("Cards/Scanner/Buy");
+        var buy = Child(Object.FindObjectOfType<ShopStarter>().transform, "Cards/Scanner/Buy").gameObject;
+        Assert.True(GameStart.RunUntil(() => !buy.activeSelf, 5));
+        var scene = Play();
+        DockAndLeave(scene);
+        var world = scene.Resolve<WorldEntity>();
+        var hero = scene.Resolve<PlayerEntity>().HeroEntity;
+        var relic = new RelicEntity(DataAssets.Load<DraggingRelicDescription>("Level/Relics/BluePrint"), scene.Resolve<InjectedCreatingPrefabsFactory>());
+        relic.SetVariants(new System.Collections.Generic.List<DraggingRelicDescription> { DataAssets.Load<DraggingRelicDescription>("Level/Relics/StarMap") });
+        relic.Generate(world.CurrentBranch.GetCellPosition(hero.Position) + Vector3Int.right * 2);
+        world.LevelResources.Add(relic);
+        var hoover = scene.Resolve<PlayerEntity>().GetAbility<ResourceHooverEntity>();
+        HoldAt("<Mouse>/rightButton", scene, () => relic.Position, () => hoover.HooverItem == relic);
+        hero.Position = Object.FindObjectOfType<Harvest>().transform.position;
+        var profile = ProjectContext.Instance.Container.Resolve<ProfileEntityContainer>().ChooseEntity;
+        Assert.True(Run(() => profile.LockedGenerationRelics.Contains("StarMap")));
+        Assert.DoesNotContain(relic, world.LevelResources);
+        BackToRoom();
+        Click("Quit");
+
+        GameStart.Boot(save);
+        ChooseInRoom(0);
+        Click("Cards/Scanner/Buy");
+        Assert.Equal(2, DataAssets.Load<ShopRelicElement>("Player/Relics/Scanner").CurrentTier);
+        Assert.Equal(0, ProjectContext.Instance.Container.Resolve<ProfileEntityContainer>().ChooseEntity.DustQuantity);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -335,21 +406,94 @@ public class PlayerTests
     }
 
     /// <summary>
-    /// Boots, chooses a new profile that has been through the tutorials and owns the first tier of the relics named,
-    /// loads the Game scene and waits for its session.
+    /// Boots, chooses a new profile that has been through the tutorials, buys the first tier of the relics named with their
+    /// cards' Buy buttons in its Room, and plays.
     /// </summary>
     private static DiContainer StartGame(params string[] relics)
     {
-        var project = GameStart.Boot();
+        GameStart.Boot();
+        ChooseInRoom(0).AdjustDust(100);
         foreach (var relic in relics)
-            DataAssets.Load<ShopRelicElement>(relic).CurrentTier = 1;
-        var profiles = project.Resolve<ProfileEntityContainer>();
-        profiles.ChooseEntity = profiles.GetProfiles()[profiles.CreateProfile("Tester")];
-        profiles.ChooseEntity.Tutorials.AddRange(project.Resolve<TutorialSettings>().Tutorials.Select(t => t.Id));
-        project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
-        Assert.True(Run(() => project.Resolve<SessionEntitiesInitable>().IsInited, 15));
+            Click("Cards/" + relic + "/Buy");
+        return Play();
+    }
+
+    /// <summary>
+    /// In the profile window (a key leaves the notice for it), creates the slot's profile if it is new, one that has been
+    /// through the tutorials, and chooses it; its Room shows, and the relic cards there are drawn from the profile 50 ms
+    /// later.
+    /// </summary>
+    private static ProfileEntity ChooseInRoom(int slot)
+    {
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            if (Object.FindObjectOfType<ChooseProfileWindow>() is { } window && window.GetComponent<Window>().IsFocus)
+                return true;
+            Engine.PressKey(KeyCode.Space);
+            return false;
+        }, 5));
+        var element = Object.FindObjectOfType<ChooseProfileWindow>().GetComponentsInChildren<ChooseProfileElement>()[slot];
+        var profiles = ProjectContext.Instance.Container.Resolve<ProfileEntityContainer>();
+        if (profiles.GetProfiles()[slot] == null)
+        {
+            Click(Child(element.transform, "Create").GetComponent<Button>());
+            Click("RegisterPanel/Submit");
+            profiles.GetProfiles()[slot].Tutorials.AddRange(ProjectContext.Instance.Container.Resolve<TutorialSettings>().Tutorials.Select(t => t.Id));
+        }
+        Click(Child(element.transform, "Choose").GetComponent<Button>());
+        var drawn = System.Diagnostics.Stopwatch.StartNew();
+        Assert.True(GameStart.RunUntil(() => drawn.ElapsedMilliseconds > 300 && Object.FindObjectOfType<ShopStarter>(), 5));
+        return profiles.ChooseEntity;
+    }
+
+    /// <summary>
+    /// Leaves the run for the menu as the player does (a key closes the controls shown at its start, escape pauses it, and
+    /// the pause's Menu loads the menu), and waits for the Room that the menu shows for the chosen profile.
+    /// </summary>
+    private static void BackToRoom()
+    {
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            var focused = Object.FindObjectsOfType<Window>().FirstOrDefault(w => w.IsFocus)?.ID;
+            if (focused != "Pause")
+                Engine.PressKey(focused == "Controls" ? KeyCode.Space : KeyCode.Escape);
+            return focused == "Pause";
+        }, 5));
+        Click("Menu");
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<ShopStarter>() && !ProjectContext.Instance.Container.Resolve<LoadSceneEntity>().IsLoading, 10));
+    }
+
+    /// <summary>
+    /// Clicks the Room's Play and waits for the Game scene's session and the end of the loading.
+    /// </summary>
+    private static DiContainer Play()
+    {
+        Click("Play");
+        var project = ProjectContext.Instance.Container;
+        Assert.True(Run(() => project.Resolve<SessionEntitiesInitable>().IsInited && !project.Resolve<LoadSceneEntity>().IsLoading, 15));
         return Object.FindObjectOfType<SceneContext>().Container;
     }
+
+    /// <summary>
+    /// Clicks the shown button of that path (under a shown window) as the player does.
+    /// </summary>
+    private static void Click(string path)
+    {
+        var found = Object.FindObjectsOfType<Window>().Select(w => Child(w.transform, path)).FirstOrDefault(b => b && b.gameObject.activeInHierarchy);
+        Assert.True(found, "No shown button " + path);
+        Click(found.GetComponent<Button>());
+    }
+
+    private static void Click(Button button)
+    {
+        Assert.True(button.gameObject.activeInHierarchy && button.interactable);
+        button.onClick.Invoke();
+        Program.Step();
+    }
+
+    private static System.Collections.Generic.List<Image> Icons() =>
+        Object.FindObjectOfType<AbilitiesHolder>().transform.Cast<Transform>().First(t => t.name == "Panel").Cast<Transform>()
+            .Select(t => Child(t, "Icon").GetComponent<Image>()).ToList();
 
     private static void Dock(DiContainer scene)
     {
@@ -452,7 +596,7 @@ public class PlayerTests
     private static Transform Child(Transform parent, string path)
     {
         foreach (var name in path.Split('/'))
-            parent = parent.Cast<Transform>().First(child => child.name == name);
+            parent = parent ? parent.Cast<Transform>().FirstOrDefault(child => child.name == name) : null;
         return parent;
     }
 }
