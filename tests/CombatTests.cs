@@ -21,6 +21,8 @@ public class CombatTests
         var profiles = project.Resolve<ProfileEntityContainer>();
         profiles.CreateProfile("Tester");
         profiles.ChooseEntity = profiles.GetFirstProfile();
+        // A player who has done the tutorials (the first one waits for the player's key and its wave).
+        project.Resolve<TutorialSettings>().Tutorials.ForEach(profiles.ChooseEntity.SaveTutorial);
         project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
         // Frames at the real rate while loading, as the loading's waits use real time (the day must not pass meanwhile).
         var clock = System.Diagnostics.Stopwatch.StartNew();

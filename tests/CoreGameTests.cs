@@ -59,9 +59,21 @@ public class CoreGameTests
         Assert.True(GameStart.RunUntil(() => time.IsPaused, 5));
         Assert.Equal(("Tutorial/Dust", dust + 50), (Popup(), profile.DustQuantity));
         Assert.True(GameStart.RunUntil(() => !time.IsPaused, 5));
-        Assert.Equal((null, true), (Popup(), profile.Tutorials.Contains("FirstSteps")));
         var foe = Object.FindObjectOfType<SceneContext>().Container.Resolve<FoeEntity>();
-        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 1, 5));
+        Engine.RunFrames(120);
+        Assert.Equal((null, false, false), (Popup(), foe.WaveSpawned, profile.Tutorials.Contains("FirstSteps")));
+        Press("<Keyboard>/b");
+        var enemy = foe.EnemyEntities.Single();
+        Engine.RunFrames(60);
+        Assert.False(profile.Tutorials.Contains("FirstSteps"));
+        UnityEngine.InputSystem.InputSystem.Press("<Mouse>/leftButton");
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            UnityEngine.InputSystem.InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(enemy.Position));
+            return profile.Tutorials.Contains("FirstSteps");
+        }, 10));
+        UnityEngine.InputSystem.InputSystem.Release("<Mouse>/leftButton");
+        Assert.False(foe.HasEnemy);
 
         var loading = project.Resolve<LoadSceneEntity>();
         Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
