@@ -166,9 +166,10 @@ public class SessionEntitiesInitable : IDisposable
         // Fires once completions reach the current count, e.g. the third report with three parts.
         if (CurrentInitedEntities >= Entities.Count )
         {
-            // OnInit runs before IsInited is set, and PostInit runs after tick and day
+            // OnInit runs once, before IsInited is set, and PostInit runs after tick and day
             // subscriptions are added.
             OnInit?.Invoke();
+            OnInit = null;
             IsInited = true;
             TimeEntity.OnTick += Tick;
             TimeEntity.OnDayEnded += DayEnded;

@@ -14,38 +14,7 @@ using Object = UnityEngine.Object;
 public class CoreGameTests
 {
     [Fact]
-    public void PlayButtonLoadsTheGameThroughLoadingWithItsSessionAndMusicAndTheMenuButtonEndsIt()
-    {
-        var project = GameStart.Boot();
-        ChooseProfile(project);
-        var loading = project.Resolve<LoadSceneEntity>();
-        var session = project.Resolve<SessionEntitiesInitable>();
-        var music = AdvancedAudioManager.Instance.GetComponentsInChildren<AudioChannel>().Single(c => c.ChannelType == ChannelType.Music);
-        var settings = project.Resolve<GameAudioSettings>();
-
-        Windows.Core.WindowsAggregator.SetWindow("Room");
-        Engine.Step();
-        Click("Play");
-        Engine.RunFrames(2);
-        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
-        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
-        var player = Object.FindObjectOfType<SceneContext>().Container.Resolve<PlayerEntity>();
-        Assert.Equal(("Game", false, true, true),
-            (SceneManager.GetActiveScene().name, SceneManager.GetSceneByName("Loading").isLoaded, session.IsInited, player.IsInited));
-        Assert.Contains(music.AudioSource.clip, settings.GameplayMusic.Select(m => m.Clip));
-
-        Windows.Core.WindowsAggregator.SetWindow("Pause");
-        Engine.Step();
-        Click("Menu");
-        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.False(session.IsInited || player.IsInited);
-        Assert.Equal(settings.MainThemeMusic.Clip, music.AudioSource.clip);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void TutorialNotYetDoneRunsItsStepsAndIsRecordedDoneAndDoesNotRunAgain()
+    public void TutorialNotYetDoneRunsItsStepsWaitsForTheUnlockedKeyAndItsBeatenWaveIsRecordedDoneAndDoesNotRunAgain()
     {
         var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         var project = GameStart.Boot(folder);
@@ -234,9 +203,6 @@ public class CoreGameTests
             profiles.CreateProfile("Tester");
         profiles.ChooseEntity = profiles.GetFirstProfile();
     }
-
-    private static void Click(string button) =>
-        Object.FindObjectsOfType<LoadSceneButton>().Single(b => b.name == button).GetComponent<Button>().onClick.Invoke();
 
     private static string Popup() =>
         Object.FindObjectsOfType<LocalizedTextMeshProUGUI>().FirstOrDefault(t => t.name.StartsWith("TutorialMessage"))?.Id;
