@@ -398,9 +398,7 @@ public class AdvancedAudioManager : SingletonMonoBehaviour<AdvancedAudioManager>
 			Instance.LoadVolumes();
 
 		Instance.Decibels.TryGetValue(channelType, out var volume);
-		if (useMasterVolume)
-			volume *= Instance.AudioSettings.MaxMasterVolume;
-		return DecibelToVolume(volume);
+		return DecibelToVolume(volume) * (useMasterVolume ? Instance.AudioSettings.MaxMasterVolume : 1f);
 	}
 
 	public static void SaveVolumes()

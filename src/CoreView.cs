@@ -237,7 +237,7 @@ public class CoreView : MonoBehaviour, ICollisionTriggerEnter
 
     private IEnumerator BossThemeFade()
     {
-        var startVolumeValue = AdvancedAudioManager.GetVolume(ChannelType.Music);
+        var startVolumeValue = AdvancedAudioManager.GetVolume(ChannelType.Music, false);
         // Fades the music to silence over about one second of game time.
         for (float t = 0; t < 1f; t += UnityEngine.Time.deltaTime)
         {

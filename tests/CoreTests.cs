@@ -128,6 +128,7 @@ public class CoreTests
         container = GameStart.Boot(folder);
         Assert.Equal(0.5f, AdvancedAudioManager.GetVolume(ChannelType.Music, false), 3);
         settings = container.Resolve<GameAudioSettings>();
+        Assert.Equal(0.5f * settings.MaxMasterVolume, AdvancedAudioManager.GetVolume(ChannelType.Music), 3);
         settings.AudioMixer.GetFloat(settings.MusicVolumeParam, out var decibels);
         Assert.Equal(-6.02f, decibels, 2);
         Assert.Empty(Engine.Exceptions);
