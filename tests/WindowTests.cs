@@ -110,7 +110,7 @@ public class WindowTests
         Click("Room", "Credits");
         var credits = Win("Credits");
         var first = credits.GetComponentsInChildren<TextMeshProUGUI>().First();
-        Assert.Equal(Localization.GetTranslation("Credits/Title") ?? "Credits/Title", first.text);
+        Assert.Equal("Credits", first.text);
         Engine.RunFrames(40);
         var start = first.rectTransform.anchoredPosition.y;
         Engine.RunFrames(30);
