@@ -32,13 +32,8 @@ public class CombatTests
             System.Threading.Thread.Sleep(15);
         }
         var game = Object.FindObjectOfType<SceneContext>().Container;
-        // The first-steps tutorial freezes time a moment and may bring a first enemy: the tests start once it is done
-        // and its enemy is beaten.
-        Assert.True(GameStart.RunUntil(() => profiles.ChooseEntity.Tutorials.Contains("FirstSteps") && !game.Resolve<TimeEntity>().IsPaused));
-        var foe = game.Resolve<FoeEntity>();
-        foreach (var enemy in foe.EnemyEntities.ToList())
-            HealthActions.Kill(null, enemy, enemy.Position);
-        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
+        // The tests start once the spider has come and the turret is mounted on it.
+        Assert.True(GameStart.RunUntil(() => game.Resolve<TurretEntity>().Turret != null));
         return game;
     }
 
