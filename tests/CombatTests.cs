@@ -21,6 +21,8 @@ public class CombatTests
         var profiles = project.Resolve<ProfileEntityContainer>();
         profiles.CreateProfile("Tester");
         profiles.ChooseEntity = profiles.GetFirstProfile();
+        // A player who has done the tutorials (the first one waits for the player's key and its wave).
+        project.Resolve<TutorialSettings>().Tutorials.ForEach(profiles.ChooseEntity.SaveTutorial);
         project.Resolve<LoadSceneEntity>().LoadSceneAsync("Game", true);
         // Frames at the real rate while loading, as the loading's waits use real time (the day must not pass meanwhile).
         var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -30,13 +32,8 @@ public class CombatTests
             System.Threading.Thread.Sleep(15);
         }
         var game = Object.FindObjectOfType<SceneContext>().Container;
-        // The first-steps tutorial freezes time a moment and may bring a first enemy: the tests start once it is done
-        // and its enemy is beaten.
-        Assert.True(GameStart.RunUntil(() => profiles.ChooseEntity.Tutorials.Contains("FirstSteps") && !game.Resolve<TimeEntity>().IsPaused));
-        var foe = game.Resolve<FoeEntity>();
-        foreach (var enemy in foe.EnemyEntities.ToList())
-            HealthActions.Kill(null, enemy, enemy.Position);
-        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
+        // The tests start once the spider has come and the turret is mounted on it.
+        Assert.True(GameStart.RunUntil(() => game.Resolve<TurretEntity>().Turret != null));
         return game;
     }
 

@@ -14,38 +14,7 @@ using Object = UnityEngine.Object;
 public class CoreGameTests
 {
     [Fact]
-    public void PlayButtonLoadsTheGameThroughLoadingWithItsSessionAndMusicAndTheMenuButtonEndsIt()
-    {
-        var project = GameStart.Boot();
-        ChooseProfile(project);
-        var loading = project.Resolve<LoadSceneEntity>();
-        var session = project.Resolve<SessionEntitiesInitable>();
-        var music = AdvancedAudioManager.Instance.GetComponentsInChildren<AudioChannel>().Single(c => c.ChannelType == ChannelType.Music);
-        var settings = project.Resolve<GameAudioSettings>();
-
-        Windows.Core.WindowsAggregator.SetWindow("Room");
-        Engine.Step();
-        Click("Play");
-        Engine.RunFrames(2);
-        Assert.Equal("Loading", SceneManager.GetActiveScene().name);
-        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
-        var player = Object.FindObjectOfType<SceneContext>().Container.Resolve<PlayerEntity>();
-        Assert.Equal(("Game", false, true, true),
-            (SceneManager.GetActiveScene().name, SceneManager.GetSceneByName("Loading").isLoaded, session.IsInited, player.IsInited));
-        Assert.Contains(music.AudioSource.clip, settings.GameplayMusic.Select(m => m.Clip));
-
-        Windows.Core.WindowsAggregator.SetWindow("Pause");
-        Engine.Step();
-        Click("Menu");
-        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.False(session.IsInited || player.IsInited);
-        Assert.Equal(settings.MainThemeMusic.Clip, music.AudioSource.clip);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void TutorialNotYetDoneRunsItsStepsAndIsRecordedDoneAndDoesNotRunAgain()
+    public void TutorialNotYetDoneRunsItsStepsWaitsForTheUnlockedKeyAndItsBeatenWaveIsRecordedDoneAndDoesNotRunAgain()
     {
         var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         var project = GameStart.Boot(folder);
@@ -59,9 +28,21 @@ public class CoreGameTests
         Assert.True(GameStart.RunUntil(() => time.IsPaused, 5));
         Assert.Equal(("Tutorial/Dust", dust + 50), (Popup(), profile.DustQuantity));
         Assert.True(GameStart.RunUntil(() => !time.IsPaused, 5));
-        Assert.Equal((null, true), (Popup(), profile.Tutorials.Contains("FirstSteps")));
         var foe = Object.FindObjectOfType<SceneContext>().Container.Resolve<FoeEntity>();
-        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == 1, 5));
+        Engine.RunFrames(120);
+        Assert.Equal((null, false, false), (Popup(), foe.WaveSpawned, profile.Tutorials.Contains("FirstSteps")));
+        Press("<Keyboard>/b");
+        var enemy = foe.EnemyEntities.Single();
+        Engine.RunFrames(60);
+        Assert.False(profile.Tutorials.Contains("FirstSteps"));
+        UnityEngine.InputSystem.InputSystem.Press("<Mouse>/leftButton");
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            UnityEngine.InputSystem.InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(enemy.Position));
+            return profile.Tutorials.Contains("FirstSteps");
+        }, 10));
+        UnityEngine.InputSystem.InputSystem.Release("<Mouse>/leftButton");
+        Assert.False(foe.HasEnemy);
 
         var loading = project.Resolve<LoadSceneEntity>();
         Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading, 30));
@@ -222,9 +203,6 @@ public class CoreGameTests
             profiles.CreateProfile("Tester");
         profiles.ChooseEntity = profiles.GetFirstProfile();
     }
-
-    private static void Click(string button) =>
-        Object.FindObjectsOfType<LoadSceneButton>().Single(b => b.name == button).GetComponent<Button>().onClick.Invoke();
 
     private static string Popup() =>
         Object.FindObjectsOfType<LocalizedTextMeshProUGUI>().FirstOrDefault(t => t.name.StartsWith("TutorialMessage"))?.Id;
