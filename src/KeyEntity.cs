@@ -2,8 +2,8 @@ using UnityEngine;
 using Zenject;
 
 /// <summary>
-/// A shop key lying in a wow room in place of a relic. It is picked up through its KeyView, and a
-/// key lies in one place of the level at a time.
+/// A shop key lying in a wow room in place of a relic. It is picked up through its KeyView, which
+/// adds it to the profile's keys, and a key lies in one place of the level at a time.
 /// </summary>
 public class KeyEntity : ResourceEntity
 {
@@ -30,6 +30,7 @@ public class KeyEntity : ResourceEntity
         if (View.TryGetComponent(out KeyView keyView))
         {
             keyView.Init(this);
+            keyView.OnPickup += Profiles.ChooseEntity.AdjustKey;
         }
     }
 }

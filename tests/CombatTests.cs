@@ -317,26 +317,6 @@ public class CombatTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void TheCoreLightsALampPerKeyAndWithEveryKeyEndsTheBossWithoutTheLaser()
-    {
-        var game = StartGame();
-        var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
-        var spider = game.Resolve<SpiderEntity>();
-        var core = Object.FindObjectOfType<CoreView>();
-        var eyeDeaths = 0;
-        game.Resolve<BossEntity>().OnEyeDeath += () => eyeDeaths++;
-        for (var i = 0; i < 3; i++)
-            profile.AdjustKey();
-
-        spider.Position = core.transform.position;
-        Assert.True(GameStart.RunUntil(() => profile.IsBossDeath, 5));
-        Assert.All(core.GetComponentsInChildren<CoreKeyView>(), lamp => Assert.True(lamp.transform.GetChild(0).gameObject.activeSelf));
-        Assert.True(GameStart.RunUntil(() => eyeDeaths == 1, 20));
-        Assert.True(spider.HealthInternal.IsAlive);
-        Assert.Empty(Engine.Exceptions);
-    }
-
     // Holds the fire button for some frames and returns the shots fired.
     private static int Hold(int frames)
     {

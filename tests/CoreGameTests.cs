@@ -126,46 +126,80 @@ public class CoreGameTests
     }
 
     [Fact]
-    public void CoreAndEndgameZonesMarkTheProfileAndTheNpcGlowsWhileTheHeroIsNearWithADialogThatAdvancesAndCloses()
+    public void TheStrangerOfTheGeneratedStoryRoomGlowsWhileTheHeroIsNearAndHisDialogAdvancesAndIsRecorded()
     {
         var game = StartGame();
-        var factory = game.Resolve<InjectedCreatingPrefabsFactory>();
         var hero = game.Resolve<PlayerEntity>().HeroEntity;
         var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
         var start = hero.Position;
-        GameObject Place(string prefab, float x) =>
-            factory.Instantiate(Sirenix.Serialization.DataAssets.Load<GameObject>(prefab), (Vector3)(start + new Vector2(x, 0)));
-        var core = Place("Core/CoreChamber", -30);
-        var endgame = Place("Core/EndgameZone", -40);
-        var npc = Place("Core/NpcDialog", -50);
-        npc.GetComponent<DialogTrigger>().Init(new System.Collections.Generic.List<StoryLocationDescription.Dialog>
-        {
-            new StoryLocationDescription.Dialog { Key = "Story/Hello" },
-            new StoryLocationDescription.Dialog { Key = "Story/Reply", IsPlayerSpeak = true }
-        });
-        Engine.Step();
-
-        Visit(hero, core.transform.position);
-        Assert.True(profile.IsCoreFind && !profile.IsEndGame);
-        Visit(hero, endgame.transform.position);
-        Assert.True(profile.IsEndGame);
-
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<DialogTrigger>() != null, 5));
+        var npc = Object.FindObjectOfType<DialogTrigger>();
         var glow = npc.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Glow").gameObject;
         var prompt = npc.GetComponentsInChildren<Transform>(true).Single(t => t.name == "Prompt").gameObject;
         Assert.False(glow.activeSelf || prompt.activeSelf);
         Visit(hero, npc.transform.position);
         Assert.True(glow.activeSelf && prompt.activeSelf);
+
         var text = npc.GetComponentInChildren<LocalizedTextMeshProUGUI>(true);
         Press("<Keyboard>/e");
-        Assert.Equal((true, "Story/Hello"), (text.isActiveAndEnabled, text.Id));
+        Assert.Equal((true, "Story/StrangerHello"), (text.isActiveAndEnabled, text.Id));
         Press("<Keyboard>/space");
-        Assert.Equal("Story/Reply", text.Id);
+        Assert.Equal("Story/StrangerReply", text.Id);
         Press("<Keyboard>/space");
-        Assert.Equal((false, true), (text.isActiveAndEnabled, profile.LastNoteKeys.Contains("Story/Hello")));
-
+        Assert.Equal("Story/StrangerCore", text.Id);
+        Press("<Keyboard>/space");
+        Assert.Equal((false, true), (text.isActiveAndEnabled, profile.LastNoteKeys.Contains("Story/StrangerHello")));
         Visit(hero, start);
         Assert.False(glow.activeSelf || prompt.activeSelf);
+
+        var next = Sirenix.Serialization.DataAssets.Load<WorldDescription>("WorldDescription").CreateMetadata(profile).Result;
+        Assert.DoesNotContain("Story/Stranger", next.Tiers.SelectMany(t => t.Rooms).Select(r => r.NoteKey));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void WithTheVaultsKeyTheCoreOfTheDeepestTierLightsItsLampAndEndsTheBossAndTheFlagsAreKept()
+    {
+        var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        var project = GameStart.Boot(folder);
+        var game = StartGame(project);
+        var hero = game.Resolve<PlayerEntity>().HeroEntity;
+        var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
+        var wall = game.Resolve<WorldEntity>().Wall;
+        var vault = wall.CurrentTier.Branches.Single(b => b.BiomeMetadata is { RoomLocationIndex: >= 0 });
+        Assert.True(vault.TryGetBlock(vault.GetCellPosition(vault.ExitPosition), out var door));
+        door.TakeDamage(door.MaxHealth, vault.ExitPosition);
+        Visit(hero, Object.FindObjectOfType<KeyView>().transform.position);
+        Press("<Keyboard>/e");
+        Assert.Equal(1, profile.KeyQuantity);
+
+        // Down the tier line into Down1, whose story rooms hold the core's chamber and, below it, the endgame zone.
+        Visit(hero, new Vector2(-3, wall.TierDownLine.transform.position.y));
+        Visit(hero, hero.Position + Vector2.down * 2);
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<EndgameTrigger>() != null, 10));
+        Assert.Same(wall.Tiers[0], wall.CurrentTier);
+        var core = Object.FindObjectOfType<CoreView>();
+        var eyeDeaths = 0;
+        game.Resolve<BossEntity>().OnEyeDeath += () => eyeDeaths++;
+        Assert.False(profile.IsCoreFind);
+
+        // The spider, the hero in it, comes down the shaft to the chamber's mouth.
+        var spider = game.Resolve<SpiderEntity>();
+        spider.Position = core.transform.position;
+        Assert.True(GameStart.RunUntil(() => profile.IsBossDeath, 5));
+        Assert.True(profile.IsCoreFind);
+        Assert.All(core.GetComponentsInChildren<CoreKeyView>(), lamp => Assert.True(lamp.transform.GetChild(0).gameObject.activeSelf));
+        Assert.True(GameStart.RunUntil(() => eyeDeaths == 1, 20));
+        Assert.True(spider.HealthInternal.IsAlive);
+        Visit(hero, Object.FindObjectOfType<EndgameTrigger>().transform.position);
+        Assert.True(profile.IsEndGame);
+        Assert.Empty(Engine.Exceptions);
+
+        var loading = project.Resolve<LoadSceneEntity>();
+        loading.LoadSceneAsync("Menu", false);
+        Assert.True(GameStart.RunUntil(() => Paced() && !loading.IsLoading && SceneManager.GetActiveScene().name == "Menu", 30));
+        var kept = GameStart.Boot(folder).Resolve<ProfileEntityContainer>().GetFirstProfile();
+        Assert.Equal((1, true, true, true), (kept.KeyQuantity, kept.IsCoreFind, kept.IsBossDeath, kept.IsEndGame));
     }
 
     private static void Visit(IUnitEntity hero, Vector2 position)

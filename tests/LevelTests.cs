@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Issue 9: the generated world and the level, driven through the game's start with the world of data/: tiers Down1,
-/// Mid and Up1; Mid holds two medium cave branches (the lower one with the Grotto wow location) and the FirstLetter
-/// story room between them.
+/// Mid and Up1; Mid holds two medium cave branches (one with the Grotto wow location, the other with the Vault wow room)
+/// and the FirstLetter and Stranger story rooms.
 /// </summary>
 public class LevelTests
 {
@@ -26,10 +26,10 @@ public class LevelTests
 
         Assert.Equal(new[] { "Down1", "Mid", "Up1" }, wall.Tiers.Select(t => t.TierDescription.name));
         Assert.Same(wall.Tiers[1], wall.CurrentTier);
-        Assert.Single(wall.CurrentTier.Branches.OfType<StoryDungeonBranchEntity>());
+        Assert.Equal(2, wall.CurrentTier.Branches.OfType<StoryDungeonBranchEntity>().Count());
         var caves = Caves(wall);
         Assert.Equal(2, caves.Count);
-        Assert.Single(caves, c => c.IsContainsWowContent);
+        Assert.All(caves, c => Assert.True(c.IsContainsWowContent));
         foreach (var cave in caves)
         {
             var biome = cave.BiomeDescription;
@@ -42,8 +42,8 @@ public class LevelTests
                     Assert.True(cave.TryGetBlock(cell, out _) && wall.Tilemap.HasTile(cell));
                     Assert.Same(block.BlockTile, Decoration.GetTile(cell));
                 }
-                else if (code == 9)
-                    Assert.False(wall.Tilemap.HasTile(cell));
+                else if (code == 9) // open, but for the walls of a wow room built over the cave
+                    Assert.Equal(cave.TryGetBlock(cell, out _), wall.Tilemap.HasTile(cell));
             }
 
             var start = cave.GetCellPosition(cave.StartPosition);
@@ -79,8 +79,8 @@ public class LevelTests
         Assert.NotNull(GameObject.Find("CloudBorder(Clone)"));
 
         Cross(hero, wall.TierDownLine, -1);
-        // Back in Mid: the story room's ore and the wow location's relic lie there again.
-        Assert.True(GameStart.RunUntil(() => wall.CurrentTier == mid && world.LevelResources.Count == 4, 10));
+        // Back in Mid: the story rooms' ore, the wow location's relic and the wow room's key lie there again.
+        Assert.True(GameStart.RunUntil(() => wall.CurrentTier == mid && world.LevelResources.Count == 8, 10));
         Assert.False(Caves(wall).Single(c => c.StartPosition == cave.StartPosition).TryGetBlock(cell, out _));
         Assert.Null(GameObject.Find("CloudBorder(Clone)"));
         Assert.Empty(Engine.Exceptions);
@@ -143,31 +143,45 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 5: the story room's ore and the wow location's relic lie in their rooms; the relic, once scrapped, leaves the
-    // room's display; the hero reads the letter of the story room, the note is stored, and a world generated for that
-    // profile has no story room any more.
+    // Job 5: the story rooms' ore, the wow location's relic and the wow room's key lie in their rooms; the relic, once
+    // scrapped, leaves the room's display; the hero breaks into the wow room and takes the key, which the profile
+    // counts; the hero reads the letter of the story room, the note is stored, and a world generated for that profile
+    // has no letter room any more.
     [Fact]
     public void StoryRoomsAndWowLocationsArePlacedAndTheirLootAndLetterTaken()
     {
         var game = StartGame();
         var world = game.Resolve<WorldEntity>();
         var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
-        Assert.Equal(3, world.LevelResources.Count(r => r.Description.name == "Ore"));
+        Assert.Equal(6, world.LevelResources.Count(r => r.Description.name == "Ore"));
         var crown = world.GetRelic(DataAssets.Load<DraggingRelicDescription>("Level/Relics/Crown"));
         var shown = Child(Object.FindObjectOfType<RelicVisible>().transform, "Relic").GetComponent<SpriteRenderer>();
         Assert.True(shown.enabled);
         game.Resolve<ScrapProvider>().NotifyScrap(crown);
         Assert.False(shown.enabled);
-        Assert.True(Caves(world.Wall).Single(c => c.IsContainsWowContent).BiomeMetadata.IsPickupingWowLocationResource);
+        Assert.True(Caves(world.Wall).Single(c => c.BiomeMetadata.IsContainsWowLocation).BiomeMetadata.IsPickupingWowLocationResource);
 
         var hero = Hero(game);
+        var vault = Caves(world.Wall).Single(c => c.BiomeMetadata.RoomLocationIndex >= 0);
+        var key = world.LevelResources.OfType<KeyEntity>().Single();
+        var cover = Child(Object.FindObjectsOfType<FadeRoomBackground>().Single(r => r.name.StartsWith("VaultRoom")).transform, "Cover")
+            .GetComponent<SpriteRenderer>();
+        Assert.True(vault.TryGetBlock(vault.GetCellPosition(vault.ExitPosition), out var door) && cover.enabled);
+        door.TakeDamage(door.MaxHealth, vault.ExitPosition);
+        Assert.False(cover.enabled);
+        hero.Position = key.Position;
+        Engine.RunFrames(3);
+        Press("<Keyboard>/e");
+        Assert.Equal(1, profile.KeyQuantity);
+        Assert.True(vault.BiomeMetadata.IsPickupingWowLocationResource);
+
         hero.Position = Child(Object.FindObjectOfType<LetterTrigger>().transform, "Zone").position;
         Engine.RunFrames(3);
         Press("<Keyboard>/e");
         Assert.True(GameStart.RunUntil(() => profile.LastNoteKeys.Contains("Notes/FirstLetter"), 5));
 
         var next = DataAssets.Load<WorldDescription>("WorldDescription").CreateMetadata(profile).Result;
-        Assert.Empty(next.Tiers.SelectMany(t => t.Rooms));
+        Assert.DoesNotContain("Notes/FirstLetter", next.Tiers.SelectMany(t => t.Rooms).Select(r => r.NoteKey));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -196,8 +210,8 @@ public class LevelTests
     }
 
     // Job 7: the spider docked at a cave's entrance (its drill opens it) stands still, so the seismic-wave relic breaks
-    // the blocks around it; the radar marks live ore blocks in range of the hero; the scanner reports the branch's size,
-    // anomalies and resources at relic tier 3.
+    // the blocks around it; the radar, bought in the talents window, marks live ore blocks in range of the hero; the
+    // scanner reports the branch's size, anomalies and resources at relic tier 3.
     [Fact]
     public void RelicToolsBreakMarkAndReportTheBlocksAroundThem()
     {
@@ -205,13 +219,8 @@ public class LevelTests
         var world = game.Resolve<WorldEntity>();
         var cave = Caves(world.Wall)[1];
         var hero = Hero(game);
-        hero.Position = cave.EnterPosition + Vector2.left * 2;
         var spider = game.Resolve<SpiderEntity>();
-        Assert.True(GameStart.RunUntil(() => world.CurrentBranch == cave && spider.CurrentStatus == SpiderEntity.SpiderStatus.CanDocking, 5));
-        Press("<Keyboard>/f");
-        var enter = cave.GetCellPosition(cave.EnterPosition);
-        Assert.True(GameStart.RunUntil(() => spider.CurrentStatus == SpiderEntity.SpiderStatus.Immobilized
-            && !cave.TryGetBlock(enter, out _), 10));
+        Dock(game, cave);
 
         var seismic = DataAssets.Load<SeismicGeneratorShopAbilityDescription>("SeismicGeneratorShopAbilityDescription");
         seismic.Relic.CurrentTier = 1;
@@ -222,9 +231,9 @@ public class LevelTests
         Assert.True(GameStart.RunUntil(() => around.All(c => !cave.TryGetBlock(c, out _)), 10));
 
         var ore = world.Wall.Tilemap.GetCellCenterWorld(Blocks(cave).First(x => x.Block.ContainsResource).Cell);
-        hero.Position = ore;
         var radar = DataAssets.Load<ResourceRadarDescription>("Player/Abilities/ResourceRadar");
-        radar.IsUnlocked = true;
+        Buy(game, "Player/Talents/ResourceRadar", 3);
+        hero.Position = ore;
         Engine.RunFrames(2);
         var marks = Object.FindObjectsOfType<ResourceRadarWave>().Select(w => (Vector2)w.transform.position).ToList();
         Assert.Contains((Vector2)ore, marks);
@@ -238,6 +247,44 @@ public class LevelTests
         Assert.Equal((cave.IsContainsRelic ? 1 : 0) + (cave.IsContainsWowContent ? 1 : 0), scan.AnomalyQuantity);
         var biome = cave.BiomeDescription;
         Assert.Equal(cave[biome.BaseResType.ResourceTag] + cave[biome.RareResType.ResourceTag], scan.ResourcesQuantity);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // Job 10: the seismic generator, bought in the talents window while docked, waits in its spawner on the spider; the
+    // hero vacuums it out, carries it into the cave and drops it there, and its wave breaks the blocks around it.
+    [Fact]
+    public void TheSeismicGeneratorIsBoughtCarriedIntoTheCaveAndBreaksTheBlocksAroundIt()
+    {
+        var game = StartGame();
+        var cave = Caves(game.Resolve<WorldEntity>().Wall)[1];
+        Dock(game, cave);
+        Buy(game, "Player/Talents/SeismicGenerator", 4);
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<SeismicGenerator>() != null, 5));
+        var generator = Object.FindObjectOfType<SeismicGenerator>().transform;
+        Press("<Keyboard>/t");
+        Assert.True(GameStart.RunUntil(() => game.Resolve<PlayerEntity>().IsInputSubscribed, 5));
+
+        // The mouse points at the generator until the gun aims there.
+        var gun = Object.FindObjectOfType<DrillGun>();
+        var camera = game.Resolve<Gameplay.CameraEntity>().Camera;
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            InputSystem.SetValue("<Mouse>/position", (Vector2)camera.WorldToScreenPoint(generator.position));
+            return (Hero(game).Position + gun.GunDirection - (Vector2)generator.position).magnitude < 0.05f;
+        }, 5));
+        InputSystem.Press("<Mouse>/rightButton");
+        Assert.True(GameStart.RunUntil(() => gun.HooverItem != null, 5));
+        InputSystem.Release("<Mouse>/rightButton");
+        Hero(game).Position = cave.EnterPosition + Vector2.right * 2;
+        Engine.RunFrames(2);
+        var blocks = Blocks(cave).Where(x => x.Block.IsBreakable).Select(x => x.Cell).ToList();
+        Press("<Mouse>/leftButton");
+        Assert.Null(gun.HooverItem);
+
+        var range = DataAssets.Load<SeismicGeneratorDescription>("Player/Abilities/SeismicGenerator").Range;
+        Assert.True(GameStart.RunUntil(() => blocks.Any(c => !cave.TryGetBlock(c, out _)), 15));
+        Assert.All(blocks.Where(c => !cave.TryGetBlock(c, out _)),
+            c => Assert.True((c - cave.GetCellPosition(generator.position)).sqrMagnitude <= range * range));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -288,6 +335,39 @@ public class LevelTests
         InputSystem.Press(control);
         Engine.Step();
         InputSystem.Release(control);
+    }
+
+    /// <summary>
+    /// Walks the hero to the cave's entrance and docks the spider there (its drill opens the entrance).
+    /// </summary>
+    private static void Dock(DiContainer game, DungeonBranchEntity cave)
+    {
+        var spider = game.Resolve<SpiderEntity>();
+        Hero(game).Position = cave.EnterPosition + Vector2.left * 2;
+        Assert.True(GameStart.RunUntil(() => game.Resolve<WorldEntity>().CurrentBranch == cave
+            && spider.CurrentStatus == SpiderEntity.SpiderStatus.CanDocking, 5));
+        Press("<Keyboard>/f");
+        Assert.True(GameStart.RunUntil(() => spider.CurrentStatus == SpiderEntity.SpiderStatus.Immobilized
+            && !cave.TryGetBlock(cave.GetCellPosition(cave.EnterPosition), out _), 10));
+    }
+
+    /// <summary>
+    /// With the ore it costs in the wallet, opens the talents window (c, docked), buys the talent as the player does (its
+    /// icon clicked twice: select, then buy) and closes the window.
+    /// </summary>
+    private static void Buy(DiContainer game, string talent, int ore)
+    {
+        var wallet = game.Resolve<PlayerWalletEntity>();
+        var tag = DataAssets.Load<DraggingResourceDescription>("Level/Resources/Ore").ResourceTag;
+        wallet[tag] = ore;
+        Press("<Keyboard>/c");
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<TalentWindow>() != null, 5));
+        var icon = Object.FindObjectsOfType<TalentIconUI>().First(i => i.Talent == DataAssets.Load<TalentDescription>(talent));
+        icon.InvokeSelectEvent();
+        icon.InvokeSelectEvent();
+        Assert.Equal(0, wallet[tag]);
+        Press("<Keyboard>/c");
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<TalentWindow>() == null, 5));
     }
 
     private static IUnitEntity Hero(DiContainer game) => game.Resolve<PlayerEntity>().HeroEntity;
