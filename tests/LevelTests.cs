@@ -275,11 +275,12 @@ public class LevelTests
         InputSystem.Press("<Mouse>/rightButton");
         Assert.True(GameStart.RunUntil(() => gun.HooverItem != null, 5));
         InputSystem.Release("<Mouse>/rightButton");
-        Hero(game).Position = cave.EnterPosition + Vector2.right * 2;
+        Hero(game).Position = cave.EnterPosition + Vector2.right * 5;
         Engine.RunFrames(2);
         var blocks = Blocks(cave).Where(x => x.Block.IsBreakable).Select(x => x.Cell).ToList();
         Press("<Mouse>/leftButton");
         Assert.Null(gun.HooverItem);
+        Assert.False(generator.GetComponent<SeismicGenerator>().IntoTheSpider);
 
         var range = DataAssets.Load<SeismicGeneratorDescription>("Player/Abilities/SeismicGenerator").Range;
         Assert.True(GameStart.RunUntil(() => blocks.Any(c => !cave.TryGetBlock(c, out _)), 15));
