@@ -283,7 +283,13 @@ public class LevelTests
         Assert.False(generator.GetComponent<SeismicGenerator>().IntoTheSpider);
 
         var range = DataAssets.Load<SeismicGeneratorDescription>("Player/Abilities/SeismicGenerator").Range;
-        Assert.True(GameStart.RunUntil(() => blocks.Any(c => !cave.TryGetBlock(c, out _)), 15));
+        // The wave waits out its particle's lifetime in real time, the generator wears out in game time: frames are paced
+        // so that the wave lands before the generator's lifetime ends.
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            System.Threading.Thread.Sleep(5);
+            return blocks.Any(c => !cave.TryGetBlock(c, out _));
+        }, 20));
         Assert.All(blocks.Where(c => !cave.TryGetBlock(c, out _)),
             c => Assert.True((c - cave.GetCellPosition(generator.position)).sqrMagnitude <= range * range));
         Assert.Empty(Engine.Exceptions);
