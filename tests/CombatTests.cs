@@ -15,9 +15,13 @@ public class CombatTests
 {
     private static T Asset<T>(string name) where T : Object => DataAssets.Load<T>(name);
 
-    private static DiContainer StartGame()
+    private static DiContainer StartGame(bool unlockAllTurrets = false)
     {
         var project = GameStart.Boot();
+        // The cheat setting, as the editor's toggle sets it.
+        ShortAccess.Build.CheatsEnable = unlockAllTurrets;
+        typeof(CheatsSettings).GetField("UnlockAllTurrets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(ShortAccess.Cheats, unlockAllTurrets);
         var profiles = project.Resolve<ProfileEntityContainer>();
         profiles.CreateProfile("Tester");
         profiles.ChooseEntity = profiles.GetFirstProfile();
@@ -127,44 +131,62 @@ public class CombatTests
 
         var bomber = Asset<TurretDescription>("Combat/Turrets/Bomber");
         turrets.AddTurret(bomber);
-        SwitchNext(turrets);
+        Switch(turrets, "x");
         Assert.Same(bomber, turrets.Turret.Description);
         Assert.False(gun.gameObject.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void EachTurretKindFiresItsAttackActionOnHoldOrRelease()
+    public void WithTheCheatEachTurretKindIsThereAndFiresItsAttackActionOnHoldOrReleaseIntoAnEnemy()
     {
-        var game = StartGame();
+        var game = StartGame(unlockAllTurrets: true);
         var turrets = game.Resolve<TurretEntity>();
-        foreach (var kind in game.Resolve<TurretSettings>().Turrets.Skip(1))
-            turrets.AddTurret(kind);
-        var fired = new System.Collections.Generic.Dictionary<string, (bool Held, int All, bool Falls, bool Laser)>();
+        Assert.Equal(5, turrets.TurretsQuantity);
+        var point = Object.FindObjectOfType<TurretPoint>().transform.position;
+        InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(point + Vector3.left * 20));
+        Frames(60);
+        var fired = new System.Collections.Generic.Dictionary<string, (bool Held, int All, bool Falls, bool Laser, bool Hurt)>();
         for (var i = 0; i < 5; i++)
         {
+            var crawler = Spawn(game, "Crawler", turrets.Turret.AttackPoint + new Vector2(-4, -0.25f));
             var before = Object.FindObjectsOfType<Projectile>();
             var lasers = Count<Laser>();
+            var shots = new System.Collections.Generic.Dictionary<Projectile, float>();
+            var falls = false;
+            // Notes each new shot and whether its fall speed grows, frame by frame.
+            bool Watch()
+            {
+                foreach (var shot in Object.FindObjectsOfType<Projectile>().Except(before))
+                {
+                    var speed = shot.GetComponent<Rigidbody2D>().velocity.y;
+                    falls |= shots.TryGetValue(shot, out var first) && speed < first;
+                    shots.TryAdd(shot, speed);
+                }
+                Program.Step();
+                return false;
+            }
             InputSystem.Press("<Mouse>/leftButton");
-            Frames(15);
-            var held = Object.FindObjectsOfType<Projectile>().Except(before).Any();
+            for (var frame = 0; frame < 15; frame++)
+                Watch();
+            var held = shots.Count > 0;
             InputSystem.Release("<Mouse>/leftButton");
             Frames(1);
             var laser = Count<Laser>() > lasers;
-            GameStart.RunUntil(() => false, 0.5);
-            var shots = Object.FindObjectsOfType<Projectile>().Except(before).ToList();
-            var speed = shots.Select(s => s.GetComponent<Rigidbody2D>().velocity.y).ToList();
-            Frames(5);
-            var falls = shots.Count > 0 && shots[0] && shots[0].GetComponent<Rigidbody2D>().velocity.y < speed[0];
-            fired[turrets.Turret.Description.GetType().Name] = (held, shots.Count, falls, laser);
-            SwitchNext(turrets);
+            GameStart.RunUntil(Watch, 0.5);
+            var hurt = GameStart.RunUntil(() => crawler.Health.Current < crawler.Health.Max, 5);
+            fired[turrets.Turret.Description.GetType().Name] = (held, shots.Count, falls, laser, hurt);
+            HealthActions.Kill(null, crawler, crawler.Position);
+            Switch(turrets, "x");
         }
 
-        Assert.Equal((true, 1, false, false), fired["TurretDescription"]);
-        Assert.Equal((true, 1, true, false), fired["BomberDescription"]);
-        Assert.Equal((false, 0, false, true), fired["RailgunDescription"]);
-        Assert.Equal((false, 1, true, false), fired["StakesThrowerDescription"]);
-        Assert.Equal((true, 3, true, false), fired["ClusterGrenadeLauncherDescription"]);
+        Assert.Equal((true, 1, false, false, true), fired["TurretDescription"]);
+        Assert.Equal((true, 1, true, false, true), fired["BomberDescription"]);
+        Assert.Equal((false, 0, false, true, true), fired["RailgunDescription"]);
+        Assert.Equal((false, 1, true, false, true), fired["StakesThrowerDescription"]);
+        Assert.Equal((true, 3, true, false, true), fired["ClusterGrenadeLauncherDescription"]);
+        Switch(turrets, "z");
+        Assert.Same(game.Resolve<TurretSettings>().Turrets[4], turrets.Turret.Description);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -213,14 +235,23 @@ public class CombatTests
         var day = time.Day;
         var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[Math.Min(day, 2)].Wave;
 
+        var spider = game.Resolve<SpiderEntity>();
+        var hull = spider.HealthInternal;
+
         time.NextNight();
         Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == wave.Enemies.Count, 5));
         Assert.Equal(new[] { true }, waves);
         Assert.Equal(wave.Enemies, foe.EnemyEntities.Select(enemy => enemy.Description));
-        foreach (var enemy in foe.EnemyEntities.ToList())
-            HealthActions.Kill(null, enemy, enemy.Position);
-
-        Assert.True(GameStart.RunUntil(() => !foe.WaveSpawned, 5));
+        // The crawlers reach the hull and bite it; the gun, aimed at the nearest enemy and held, clears the wave.
+        Assert.True(GameStart.RunUntil(() => hull.Current < hull.Max, 15));
+        InputSystem.Press("<Mouse>/leftButton");
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            if (foe.HasEnemy)
+                InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(foe.GetNearest(spider.Position).Position));
+            return !foe.WaveSpawned;
+        }, 20));
+        InputSystem.Release("<Mouse>/leftButton");
         Assert.Equal((false, day + 1, false), (waves[1], time.Day, time.IsNight));
         Assert.Empty(Engine.Exceptions);
     }
@@ -263,11 +294,19 @@ public class CombatTests
     }
 
     [Fact]
-    public void MinesAreThrownAtAWaveAndBlowUpUnderAnEnemyAndTheSalvoFiresOncePerCooldown()
+    public void BoughtMinesAreThrownAtAWaveAndBlowUpUnderAnEnemyAndTheBoughtSalvoFiresOncePerCooldown()
     {
         var game = StartGame();
         var spider = game.Resolve<SpiderEntity>();
-        Asset<MinefieldDescription>("Combat/Abilities/MinefieldDescription").IsUnlocked = true;
+        var wallet = game.Resolve<PlayerWalletEntity>();
+        wallet[Asset<DraggingResourceDescription>("Level/Resources/Ore").ResourceTag] = 12;
+        wallet[Asset<DraggingResourceDescription>("Level/Resources/Crystal").ResourceTag] = 4;
+        PlayerTests.Dock(game);
+        InputSystem.Press("<Keyboard>/c");
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<TalentWindow>() != null, 5));
+        InputSystem.Release("<Keyboard>/c");
+        foreach (var talent in new[] { "SpiderPlating", "Minefield", "CascadingSalute" })
+            PlayerTests.Buy("Player/Talents/" + talent);
         Spawn(game, "Crawler", spider.Position + new Vector2(-30, 0));
 
         Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3, 5));
@@ -277,12 +316,12 @@ public class CombatTests
         var victim = Spawn(game, "Crawler", mine.Position);
         Assert.True(GameStart.RunUntil(() => !victim.Health.IsAlive, 5));
 
-        Asset<CascadingSaluteDescription>("Combat/Abilities/CascadingSaluteDescription").IsUnlocked = true;
+        // The hull has 125 with the plating; the salvo fires as a hit takes it below half.
         var shots = Count<Projectile>();
-        HealthActions.Damage((TeamTag)null, spider, 60, spider.Position);
+        HealthActions.Damage((TeamTag)null, spider, 70, spider.Position);
         Assert.Equal(shots + 6, Count<Projectile>());
-        HealthActions.Heal(null, spider, 60, spider.Position);
-        HealthActions.Damage((TeamTag)null, spider, 60, spider.Position);
+        HealthActions.Heal(null, spider, 70, spider.Position);
+        HealthActions.Damage((TeamTag)null, spider, 70, spider.Position);
         Assert.Equal(shots + 6, Count<Projectile>());
         Assert.Empty(Engine.Exceptions);
     }
@@ -348,13 +387,13 @@ public class CombatTests
         return Count<Projectile>() - before;
     }
 
-    // Presses the next-turret key until the switch, with its hide and show animations, is over.
-    private static void SwitchNext(TurretEntity turrets)
+    // Presses a switch key (x next, z previous) until the switch, with its hide and show animations, is over.
+    private static void Switch(TurretEntity turrets, string key)
     {
         var current = turrets.Turret;
-        InputSystem.Press("<Keyboard>/x");
+        InputSystem.Press("<Keyboard>/" + key);
         Frames(1);
-        InputSystem.Release("<Keyboard>/x");
+        InputSystem.Release("<Keyboard>/" + key);
         Assert.True(GameStart.RunUntil(() => turrets.Turret != current && !turrets.SwitchingProcess, 5));
     }
 }

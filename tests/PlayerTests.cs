@@ -326,7 +326,7 @@ public class PlayerTests
     /// <summary>
     /// Clicks the talent's icon twice, as the player does: the first click selects it, the second buys it.
     /// </summary>
-    private static void Buy(string talent)
+    internal static void Buy(string talent)
     {
         var description = DataAssets.Load<TalentDescription>(talent);
         var icon = Object.FindObjectsOfType<TalentIconUI>().First(i => i.Talent == description);
@@ -351,7 +351,7 @@ public class PlayerTests
         return Object.FindObjectOfType<SceneContext>().Container;
     }
 
-    private static void Dock(DiContainer scene)
+    internal static void Dock(DiContainer scene)
     {
         var spider = scene.Resolve<SpiderEntity>();
         Assert.True(Run(() => spider.CurrentStatus == SpiderEntity.SpiderStatus.CanDocking));
