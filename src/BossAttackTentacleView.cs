@@ -75,6 +75,7 @@ public class BossAttackTentacleView : MonoBehaviour, ICollisionTriggerEnter
     public void StopPhase()
     {
         TokenSource?.Cancel();
+        IsTriggered = false;
         AttetionZone.gameObject.SetActive(false);
     }
 

@@ -197,6 +197,7 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
         StartGun();
         BlockZone(Description.Phases[PhaseIndex].AvailableZone);
         IsWaving = true;
+        Foe.OnWaveSpawned += OnWaveSpawner;
         BattleThemeToken = new CancellationTokenSource();
         AdvancedAudioManager.Play(Description.BossFightMusic, default, true, BattleThemeToken);
         // Waves repeat until the battle theme token is cancelled, which DeathBoss does, so music
@@ -535,6 +536,7 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
         Foe.IsSilent = false;
         
         BattleThemeToken?.Cancel();
+        Foe.OnWaveSpawned -= OnWaveSpawner;
         AdvancedAudioManager.Play(withEye ? Description.BossDeath : Description.BossDamage, default, false);
         StopAttack();
         StopHealth(speed);

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Health of a unit, a hub block, a boss part or the boss: Current runs from zero to Max. Armor is
-/// taken off every hit before it lowers Current, and healing never raises Current above Max.
+/// taken off every hit short of Current before it lowers Current, and healing never raises Current
+/// above Max.
 /// OnDeath fires once, when Current first reaches zero; a dead entity ignores changes until it is
 /// revived. While IsImmortal is set, damage and Kill have no effect.
 /// </summary>
@@ -49,9 +50,10 @@ public class HealthEntity
     }
 
     /// <summary>
-    /// Applies the context's Delta: negative for damage, which Armor lessens down to nothing,
-    /// positive for healing. The context then holds the change actually taken. OnChanged is raised
-    /// for every change a living entity takes, then OnDeath if it brought Current to zero.
+    /// Applies the context's Delta: negative for damage, which Armor lessens down to nothing unless
+    /// it takes all of Current (as HealthActions.Kill deals), positive for healing. The context then
+    /// holds the change actually taken. OnChanged is raised for every change a living entity takes,
+    /// then OnDeath if it brought Current to zero.
     /// </summary>
     public void Change(HealthChangeContext context)
     {
@@ -68,8 +70,12 @@ public class HealthEntity
                 return;
             }
 
-            // Example: a hit of 10 on armor 3 takes 7; a hit of 2 on armor 3 takes nothing.
-            delta = Mathf.Min(delta + ArmorValue, 0);
+            // Example: a hit of 10 on armor 3 takes 7; a hit of 2 on armor 3 takes nothing; a hit of
+            // all of Current, as HealthActions.Kill deals, kills through the armor.
+            if (CurrentValue + delta > 0)
+            {
+                delta = Mathf.Min(delta + ArmorValue, 0);
+            }
         }
 
         Raise(context, CurrentValue + delta);

@@ -83,7 +83,9 @@ public class CombatTests
         health.Kill(new HealthChangeContext(null, null, 100, default));
         Assert.True(health.IsAlive);
         health.IsImmortal = false;
-        health.Kill(new HealthChangeContext(null, null, 100, default));
+        // Kill deals all of Current, which armour does not lessen.
+        HealthActions.Kill(null, new BlockHubEntity(health, null), default);
+        Assert.False(health.IsAlive);
         health.Change(new HealthChangeContext(null, null, -10, default));
         Assert.Equal((0, 1), (health.Current, deaths));
         health.Revive(null, 0.5f);
@@ -353,6 +355,48 @@ public class CombatTests
 
         Engine.PressKey(KeyCode.F4);
         Assert.True(GameStart.RunUntil(() => !spider.HealthInternal.IsAlive, 10));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ABossPhaseBringsItsWaveBackUntilItEndsAndItsLastStrikeEndsWithIt()
+    {
+        var game = StartGame();
+        var boss = game.Resolve<BossEntity>();
+        var foe = game.Resolve<FoeEntity>();
+        var hull = game.Resolve<SpiderEntity>().HealthInternal;
+        bool struck = false, late = false;
+        hull.OnChanged += change =>
+        {
+            struck |= change.Changer == boss;
+            late |= change.Changer == boss && !boss.IsSpawned;
+        };
+        ShortAccess.Build.CheatsEnable = true;
+
+        for (var phase = 0; phase < 2; phase++)
+        {
+            Engine.PressKey(KeyCode.F4);
+            Assert.True(GameStart.RunUntil(() => boss.IsSpawned, 5));
+            for (var wave = 0; wave < 3; wave++)
+            {
+                Assert.True(GameStart.RunUntil(() => foe.HasEnemy, 5));
+                foreach (var enemy in foe.EnemyEntities.ToList())
+                    HealthActions.Kill(null, enemy, enemy.Position);
+            }
+            // The phase ends as a strike's tip reaches the hull, before the hit is counted.
+            var tentacle = Object.FindObjectOfType<BossAttackTentacleView>();
+            var tip = tentacle.GetComponentInChildren<Collider2D>();
+            Assert.True(GameStart.RunUntil(() =>
+            {
+                struck &= tentacle.GetComponent<Animator>().GetBool("Attack");
+                return tentacle.GetComponent<Animator>().GetBool("Attack") && !struck
+                    && Physics2D.OverlapBoxNonAlloc(tip.bounds.center, tip.bounds.size, 0, new Collider2D[1], 512) > 0;
+            }, 20));
+            foreach (var point in boss.DamagablePoints.Cast<IHealthReceiver>().ToArray())
+                HealthActions.Kill(null, point, default);
+            Frames(120);
+            Assert.Equal((false, false, false), (boss.IsSpawned, foe.HasEnemy, late));
+        }
         Assert.Empty(Engine.Exceptions);
     }
 
