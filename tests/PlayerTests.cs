@@ -397,7 +397,7 @@ public class PlayerTests
     /// <summary>
     /// Clicks the talent's icon twice, as the player does: the first click selects it, the second buys it.
     /// </summary>
-    private static void Buy(string talent)
+    internal static void Buy(string talent)
     {
         var description = DataAssets.Load<TalentDescription>(talent);
         var icon = Object.FindObjectsOfType<TalentIconUI>().First(i => i.Talent == description);
@@ -495,7 +495,7 @@ public class PlayerTests
         Object.FindObjectOfType<AbilitiesHolder>().transform.Cast<Transform>().First(t => t.name == "Panel").Cast<Transform>()
             .Select(t => Child(t, "Icon").GetComponent<Image>()).ToList();
 
-    private static void Dock(DiContainer scene)
+    internal static void Dock(DiContainer scene)
     {
         var spider = scene.Resolve<SpiderEntity>();
         Assert.True(Run(() => spider.CurrentStatus == SpiderEntity.SpiderStatus.CanDocking));
