@@ -471,13 +471,19 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
     }
 
     /// <summary>
-    /// Only a wave that is not spawned triggers a new one, and it runs with no cancellation.
+    /// Only a wave that is not spawned triggers a new one, and it runs with no cancellation. It
+    /// starts a frame later, so that a wave the foe ends by clearing its enemies is not refilled
+    /// inside the clearing, and only while the phase is still waving.
     /// </summary>
-    void OnWaveSpawner(bool isSpawned)
+    async void OnWaveSpawner(bool isSpawned)
     {
         if (isSpawned == false)
         {
-            Description.Phases[PhaseIndex].BossWave.Wave.Handle(Foe, CancellationToken.None);
+            await System.Threading.Tasks.Task.Yield();
+            if (IsWaving)
+            {
+                Description.Phases[PhaseIndex].BossWave.Wave.Handle(Foe, CancellationToken.None);
+            }
         }
     }
 

@@ -23,9 +23,6 @@ namespace Actions.Waves
         public async Task Handle(FoeEntity foeEntity, CancellationToken token)
         {
             List<IUnitEntity> spawned = new List<IUnitEntity>();
-            // The first enemy comes a frame later, so a wave asked for while the foe clears its enemies
-            // (BossEntity.OnWaveSpawner) starts once the clearing is over.
-            await Task.Yield();
 
             for (int i = 0; i < Enemies.Count && !token.IsCancellationRequested; i++)
             {
