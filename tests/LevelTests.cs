@@ -295,6 +295,35 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Job 8: a relic drilled out of a cave, vacuumed and carried walking into the spider's harvester from either side
+    // (held ahead of the hero, it meets the harvester before the gun does) is recorded on the profile, and a world
+    // generated for that profile holds it no more.
+    [Fact]
+    public void ARelicCarriedIntoTheHarvesterIsRecordedAndNotGeneratedAgain()
+    {
+        var game = StartGame();
+        var world = game.Resolve<WorldEntity>();
+        var profile = game.Resolve<ProfileEntityContainer>().ChooseEntity;
+        Dock(game, Caves(world.Wall)[1]);
+        Press("<Keyboard>/t");
+        Assert.True(GameStart.RunUntil(() => game.Resolve<PlayerEntity>().IsInputSubscribed, 5));
+        var harvester = (Vector2)Object.FindObjectOfType<Harvest>().transform.position;
+        var side = 1;
+        var found = new List<string>();
+        foreach (var cave in Caves(world.Wall).Where(c => c.IsContainsRelic))
+        {
+            Assert.True(cave.TryGetBlock(cave.RelicPosition, out var block));
+            block.TakeDamage(block.MaxHealth, cave.EnterPosition, b => world.LevelResources.AddRange(b.GetResource(cave.EnterPosition)));
+            var relic = world.LevelResources.Single(r => r.Description == block.Resource);
+            Carry(game, relic, harvester, side *= -1);
+            found.Add(relic.Relic.name);
+        }
+        Assert.Equal(2, found.Intersect(profile.LockedGenerationRelics).Count());
+        var next = DataAssets.Load<WorldDescription>("WorldDescription").CreateMetadata(profile).Result;
+        Assert.Empty(found.Intersect(next.Tiers.SelectMany(t => t.Biomes).SelectMany(b => b.Zones).Select(z => z.RelicName)));
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // The rules generation rests on: a tier's branches and story rooms are stacked one above the other with the tier's
     // gap between them, and relics the profile already holds are not generated again.
     [Fact]
@@ -375,6 +404,35 @@ public class LevelTests
         Assert.Equal(0, wallet[tag]);
         Press("<Keyboard>/c");
         Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<TalentWindow>() == null, 5));
+    }
+
+    /// <summary>
+    /// Vacuums the loose item from 3 to one side (-1 left, 1 right) of it, then walks (d or a, the mouse ahead) from 4 to
+    /// that side of the point into it, until the gun holds the item no more.
+    /// </summary>
+    private static void Carry(DiContainer game, ResourceEntity item, Vector2 point, int side)
+    {
+        var hero = Hero(game);
+        var gun = Object.FindObjectOfType<DrillGun>();
+        var camera = game.Resolve<Gameplay.CameraEntity>().Camera;
+        var cursor = game.Resolve<CursorEntity>();
+        bool Aim(Vector2 at)
+        {
+            InputSystem.SetValue("<Mouse>/position", (Vector2)camera.WorldToScreenPoint(at));
+            return (cursor.GetCursorWorldPosition() - at).magnitude < 0.05f;
+        }
+        hero.Position = item.Position + Vector2.right * 3 * side;
+        InputSystem.Press("<Mouse>/rightButton");
+        Assert.True(GameStart.RunUntil(() => Aim(item.Position) && gun.HooverItem != null, 5));
+        InputSystem.Release("<Mouse>/rightButton");
+        hero.Position = point + Vector2.right * 4 * side;
+        var ahead = point + Vector2.left * 9 * side;
+        Assert.True(GameStart.RunUntil(() => Aim(ahead), 5));
+        var key = side > 0 ? "<Keyboard>/a" : "<Keyboard>/d";
+        InputSystem.Press(key);
+        Assert.True(GameStart.RunUntil(() => { Aim(ahead); return gun.HooverItem == null; }, 5));
+        InputSystem.Release(key);
+        Engine.Step();
     }
 
     private static IUnitEntity Hero(DiContainer game) => game.Resolve<PlayerEntity>().HeroEntity;
