@@ -102,6 +102,43 @@ public class WindowTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Issue 19: with only a pad, the d-pad walks from Play, the Room's first selection, through every relic card's Buy, and
+    // South buys the selected card's tier (DashUp's first, 10 dust), refused without the dust.
+    [Fact]
+    public void PadReachesEveryRelicCardAndSouthBuysIt()
+    {
+        GameStart.Boot();
+        OpenRoom();
+        var room = Win("Room").GetComponent<GamepadSelectableGroup>();
+        var dashUp = Sirenix.Serialization.DataAssets.Load<ShopRelicElement>("Player/Relics/DashUp");
+        UsePad();
+        try
+        {
+            Assert.Equal("Play", room.CurrentSelected.name);
+            var reached = new System.Collections.Generic.List<string>();
+            foreach (var direction in "llllldrrrrdllll")
+            {
+                Tap(direction == 'l' ? "<Gamepad>/dpad/left" : direction == 'r' ? "<Gamepad>/dpad/right" : "<Gamepad>/dpad/down");
+                reached.Add(room.CurrentSelected.transform.parent.name + "/" + room.CurrentSelected.name);
+                if (reached.Count > 1)
+                    continue;
+                WaitRealTime(300);
+                Tap("<Gamepad>/buttonSouth");
+                Assert.Equal(0, dashUp.CurrentTier);
+                var profile = ProjectContext().Resolve<ProfileEntityContainer>().ChooseEntity;
+                profile.AdjustDust(10);
+                Tap("<Gamepad>/buttonSouth");
+                Assert.Equal((1, 0), (dashUp.CurrentTier, profile.DustQuantity));
+            }
+            Assert.Equal(All<ShopRelicBehaviour>().Select(c => c.name + "/Buy").OrderBy(n => n), reached.Distinct().OrderBy(n => n));
+        }
+        finally
+        {
+            Tap("<Keyboard>/enter");
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void CreditsScrollUpAfterTheirFadeAndAKeyClosesThemBackToTheRoom()
     {
