@@ -324,6 +324,33 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Job 11: the end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
+    // again its core chamber has lost the core-finding trigger and the zone's collider is solid, on the Tilemap layer.
+    [Fact]
+    public void AfterTheEndGameTheCoreChamberAndTheEndgameZoneAreChanged()
+    {
+        var game = StartGame();
+        var wall = game.Resolve<WorldEntity>().Wall;
+        var hero = Hero(game);
+        Cross(hero, wall.TierDownLine, -1);
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<EndgameTrigger>() != null, 10));
+        var zone = Object.FindObjectOfType<EndgameTrigger>().GetComponent<Collider2D>();
+        Assert.True(Object.FindObjectOfType<CoreFindingTrigger>() && zone.isTrigger && zone.gameObject.layer == 0);
+
+        hero.Position = zone.transform.position;
+        Engine.RunFrames(3);
+        Assert.True(game.Resolve<ProfileEntityContainer>().ChooseEntity.IsEndGame);
+        Cross(hero, wall.TierUpLine, 1);
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<EndgameTrigger>() == null, 10));
+        Cross(hero, wall.TierDownLine, -1);
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<EndgameTrigger>() != null, 10));
+        Engine.Step();
+        zone = Object.FindObjectOfType<EndgameTrigger>().GetComponent<Collider2D>();
+        Assert.True(Object.FindObjectOfType<CoreView>() && !Object.FindObjectOfType<CoreFindingTrigger>());
+        Assert.True(!zone.isTrigger && zone.gameObject.layer == LayerMask.NameToLayer("Tilemap"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // The rules generation rests on: a tier's branches and story rooms are stacked one above the other with the tier's
     // gap between them, and relics the profile already holds are not generated again.
     [Fact]
