@@ -295,8 +295,8 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 8: a relic drilled out of a cave, vacuumed and carried walking into the spider's harvester from either side
-    // (held ahead of the hero, it meets the harvester before the gun does) is recorded on the profile, and a world
+    // Issue 19: a relic drilled out of a cave, vacuumed and carried walking into the spider's harvester from either side
+    // (from the left the relic, held ahead, meets the harvester before the gun does) is recorded on the profile, and a world
     // generated for that profile holds it no more.
     [Fact]
     public void ARelicCarriedIntoTheHarvesterIsRecordedAndNotGeneratedAgain()
@@ -324,7 +324,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 11: the end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
+    // Issue 19: the end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
     // again its core chamber has lost the core-finding trigger and the zone's collider is solid, on the Tilemap layer.
     [Fact]
     public void AfterTheEndGameTheCoreChamberAndTheEndgameZoneAreChanged()
