@@ -303,8 +303,9 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
                 await Task.Delay((int) (AwaitedSpawnWaveTime * 1000) + 50);
             }
 
-            // Any enemy spawned during the wait keeps the wave going.
-            if (this.EnemyEntities.Count > 0) {
+            // Any enemy spawned during the wait keeps the wave going; a removal that waited beside
+            // another (a parent and its children) finds the wave already ended.
+            if (this.EnemyEntities.Count > 0 || !this.WaveSpawned) {
                 return;
             }
 

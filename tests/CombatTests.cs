@@ -112,7 +112,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void TheMountedTurretAimsWithinItsAngleFiresWhileHeldFasterWithItsTalentAndSwitches()
+    public void TheMountedTurretAimsWithinItsAngleFiresWhileHeldAndSwitches()
     {
         var game = StartGame();
         var turrets = game.Resolve<TurretEntity>();
@@ -125,8 +125,6 @@ public class CombatTests
         Assert.Equal(60, Vector2.Angle(gun.AttackDirection, Vector2.left), 1);
 
         Assert.InRange(Hold(60), 3, 4);
-        ((ITalentContainer)turrets).SetTalent(Asset<TalentDescription>("Combat/Talents/GunRapidFire"));
-        Assert.InRange(Hold(60), 6, 7);
 
         var bomber = Asset<TurretDescription>("Combat/Turrets/Bomber");
         turrets.AddTurret(bomber);
@@ -190,6 +188,54 @@ public class CombatTests
     }
 
     [Fact]
+    public void TheTurretBranchTalentsAreBoughtInTheTalentsWindowForTheirCostAndTheGunFiresFasterAndTheRailgunKillsOutright()
+    {
+        var game = StartGame(unlockAllTurrets: true);
+        var turrets = game.Resolve<TurretEntity>();
+        var injector = game.Resolve<TalentInjector>();
+        var wallet = game.Resolve<PlayerWalletEntity>();
+        var (ore, crystal) = (Asset<DraggingResourceDescription>("Level/Resources/Ore").ResourceTag, Asset<DraggingResourceDescription>("Level/Resources/Crystal").ResourceTag);
+        var (rapid, instant) = (Asset<TalentDescription>("Combat/Talents/GunRapidFire"), Asset<TalentDescription>("Combat/Talents/RailgunInstantKill"));
+        PlayerTests.Dock(game);
+        InputSystem.Press("<Keyboard>/c");
+        Assert.True(GameStart.RunUntil(() => Object.FindObjectOfType<TalentWindow>() != null, 5));
+        InputSystem.Release("<Keyboard>/c");
+        // The turret branch is the fourth: tab scrolls to it once the window lets it (300 ms).
+        var opened = System.Diagnostics.Stopwatch.StartNew();
+        GameStart.RunUntil(() => opened.ElapsedMilliseconds > 400);
+        InputSystem.Press("<Keyboard>/tab");
+        Frames(60);
+        InputSystem.Release("<Keyboard>/tab");
+
+        PlayerTests.Buy("Combat/Talents/GunRapidFire");
+        Assert.False(injector.IsTalentBought(rapid));
+        (wallet[ore], wallet[crystal]) = (6, 2);
+        PlayerTests.Buy("Combat/Talents/GunRapidFire");
+        PlayerTests.Buy("Combat/Talents/RailgunInstantKill");
+        Assert.Equal((true, true, 0, 0), (injector.IsTalentBought(rapid), injector.IsTalentBought(instant), wallet[ore], wallet[crystal]));
+        InputSystem.Press("<Keyboard>/c");
+        Frames(1);
+        InputSystem.Release("<Keyboard>/c");
+
+        var point = Object.FindObjectOfType<TurretPoint>().transform.position;
+        InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(point + Vector3.left * 20));
+        Frames(60);
+        Assert.InRange(Hold(60), 6, 7);
+        // The railgun's full charge (60 damage) kills the crawler outright: the hit takes its 30, as a kill does.
+        Switch(turrets, "x");
+        Switch(turrets, "x");
+        Assert.True(GameStart.RunUntil(() => Count<Projectile>() == 0, 5));
+        var crawler = Spawn(game, "Crawler", turrets.Turret.AttackPoint + turrets.Turret.AttackDirection * 4);
+        var hit = 0f;
+        crawler.Health.OnChanged += change => hit = change.Delta;
+        Assert.IsType<RailgunDescription>(turrets.Turret.Description);
+        Hold(70);
+        Assert.True(GameStart.RunUntil(() => !crawler.Health.IsAlive, 2));
+        Assert.Equal(-30f, hit);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void ShotsDamageWhatTheyHitUpToTheirPenetrationAndTheOrbZapsWhatIsNear()
     {
         var game = StartGame();
@@ -224,34 +270,33 @@ public class CombatTests
     }
 
     [Fact]
-    public void ADayEndBringsItsWaveWhichEndsWithItsLastEnemyAndTheDayAdvances()
+    public void EachOfThreeNightsBringsItsWaveWhichEndsOnceWithItsLastEnemyAndOneDayPassesAHiveDyingBeforeItsMitesToo()
     {
         var game = StartGame();
         var foe = game.Resolve<FoeEntity>();
         var time = game.Resolve<TimeEntity>();
         var waves = new System.Collections.Generic.List<bool>();
         foe.OnWaveSpawned += waves.Add;
-        var day = time.Day;
-        var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[Math.Min(day, 2)].Wave;
+        var hull = game.Resolve<SpiderEntity>().HealthInternal;
+        var miteOutlivedHive = false;
 
-        var spider = game.Resolve<SpiderEntity>();
-        var hull = spider.HealthInternal;
-
-        time.NextNight();
-        Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Count == wave.Enemies.Count, 5));
-        Assert.Equal(new[] { true }, waves);
-        Assert.Equal(wave.Enemies, foe.EnemyEntities.Select(enemy => enemy.Description));
-        // The crawlers reach the hull and bite it; the gun, aimed at the nearest enemy and held, clears the wave.
-        Assert.True(GameStart.RunUntil(() => hull.Current < hull.Max, 15));
-        InputSystem.Press("<Mouse>/leftButton");
-        Assert.True(GameStart.RunUntil(() =>
+        for (var day = 0; day < 3; day++)
         {
-            if (foe.HasEnemy)
-                InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(foe.GetNearest(spider.Position).Position));
-            return !foe.WaveSpawned;
-        }, 20));
-        InputSystem.Release("<Mouse>/leftButton");
-        Assert.Equal((false, day + 1, false), (waves[1], time.Day, time.IsNight));
+            var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[day].Wave;
+            time.NextNight();
+            Assert.True(GameStart.RunUntil(() => foe.EnemyEntities.Select(enemy => enemy.Description).Where(wave.Enemies.Contains).SequenceEqual(wave.Enemies), 5));
+            var hive = foe.EnemyEntities.FirstOrDefault(enemy => enemy.Description.name == "Hive");
+            if (hive != null)
+                hive.Health.OnDeath += _ => miteOutlivedHive = foe.GetChilds(hive).Any(mite => mite.Health.IsAlive);
+            // The crawlers reach the hull and bite it; the gun clears the wave, the hive after the others and before its mites.
+            var before = hull.Current;
+            Assert.True(GameStart.RunUntil(() => hull.Current < before, 15));
+            ClearWave(game, enemy => enemy.Description.name == "Mite" ? 2 : enemy == hive ? 1 : 0);
+            Frames(60);
+            Assert.Equal((day + 1, false), (time.Day, time.IsNight));
+        }
+        Assert.Equal(new[] { true, false, true, false, true, false }, waves);
+        Assert.True(miteOutlivedHive);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -306,14 +351,23 @@ public class CombatTests
         InputSystem.Release("<Keyboard>/c");
         foreach (var talent in new[] { "SpiderPlating", "Minefield", "CascadingSalute" })
             PlayerTests.Buy("Player/Talents/" + talent);
-        Spawn(game, "Crawler", spider.Position + new Vector2(-30, 0));
 
-        Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3, 5));
-        var mine = Object.FindObjectsOfType<Mine>()[0];
-        Assert.True(GameStart.RunUntil(() => mine.Position == mine.DeployPosition, 5));
-        Assert.Equal(-0.45f, mine.Position.x, 3);
-        var victim = Spawn(game, "Crawler", mine.Position);
-        Assert.True(GameStart.RunUntil(() => !victim.Health.IsAlive, 5));
+        // Each night's wave brings three mines; its crawlers come along the spider's column, above or below, as the mines
+        // fall, and the first to meet one sets it off and takes its blast. The turret clears the rest.
+        var foe = game.Resolve<FoeEntity>();
+        var hurt = new System.Collections.Generic.HashSet<UnitEntity>();
+        for (var night = 0; night < 3 && hurt.Count == 0; night++)
+        {
+            var wave = (Actions.Waves.SpawnEnemies)game.Resolve<EnemyWaveSettings>().Waves[night].Wave;
+            game.Resolve<TimeEntity>().NextNight();
+            Assert.True(GameStart.RunUntil(() => Count<Mine>() == 3 && foe.EnemyEntities.Count >= wave.Enemies.Count, 5));
+            Assert.All(Object.FindObjectsOfType<Mine>(), mine => Assert.Equal(-0.45f, mine.DeployPosition.x, 3));
+            foreach (var enemy in foe.EnemyEntities)
+                enemy.Health.OnChanged += change => _ = change.Changer is MinefieldEntity && hurt.Add(enemy);
+            GameStart.RunUntil(() => hurt.Count > 0 || spider.HealthInternal.Current < spider.HealthInternal.Max, 10);
+            ClearWave(game, _ => 0);
+        }
+        Assert.NotEmpty(hurt);
 
         // The hull has 125 with the plating; the salvo fires as a hit takes it below half.
         var shots = Count<Projectile>();
@@ -395,6 +449,22 @@ public class CombatTests
             Assert.Equal((false, false, false), (boss.IsSpawned, foe.HasEnemy, late));
         }
         Assert.Empty(Engine.Exceptions);
+    }
+
+    // Holds the fire button aimed at the enemy first in rank (then nearest the spider) until the wave is over.
+    private static void ClearWave(DiContainer game, Func<UnitEntity, int> rank)
+    {
+        var foe = game.Resolve<FoeEntity>();
+        var spider = game.Resolve<SpiderEntity>();
+        InputSystem.Press("<Mouse>/leftButton");
+        Assert.True(GameStart.RunUntil(() =>
+        {
+            var target = foe.EnemyEntities.OrderBy(rank).ThenBy(enemy => Vector2.Distance(enemy.Position, spider.Position)).FirstOrDefault();
+            if (target != null)
+                InputSystem.SetValue("<Mouse>/position", (Vector2)Camera.main.WorldToScreenPoint(target.Position));
+            return !foe.WaveSpawned;
+        }, 30));
+        InputSystem.Release("<Mouse>/leftButton");
     }
 
     // Holds the fire button for some frames and returns the shots fired.
