@@ -380,6 +380,28 @@ public class CombatTests
     }
 
     [Fact]
+    public void WithTheStompRelicBoughtTheSpiderWalkingIntoAWaveCrawlerInItsPathCrushesItAndTheTurretKillsTheRest()
+    {
+        var game = PlayerTests.StartGame("SpiderStomp");
+        var foe = game.Resolve<FoeEntity>();
+        var spider = game.Resolve<SpiderEntity>();
+        Assert.True(GameStart.RunUntil(() => game.Resolve<TurretEntity>().Turret != null));
+
+        game.Resolve<TimeEntity>().NextNight();
+        // The wave's first crawler comes along the spider's column, above or below it; the spider walks to meet it.
+        var crawler = foe.EnemyEntities.Single();
+        var crushed = false;
+        crawler.Health.OnChanged += change => crushed = change.Changer == spider && !crawler.Health.IsAlive;
+        var key = "<Keyboard>/" + (crawler.Position.y > spider.Position.y ? "w" : "s");
+        InputSystem.Press(key);
+        Assert.True(GameStart.RunUntil(() => !crawler.Health.IsAlive, 10));
+        InputSystem.Release(key);
+        Assert.True(crushed);
+        ClearWave(game, _ => 0);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void EachBossCountdownSpawnsAPhaseWhosePainPointsShareItsHealthAndTheLastKillsTheSpider()
     {
         var game = StartGame();

@@ -409,7 +409,7 @@ public class PlayerTests
     /// Boots, chooses a new profile that has been through the tutorials, buys the first tier of the relics named with their
     /// cards' Buy buttons in its Room, and plays.
     /// </summary>
-    private static DiContainer StartGame(params string[] relics)
+    internal static DiContainer StartGame(params string[] relics)
     {
         GameStart.Boot();
         ChooseInRoom(0).AdjustDust(100);
