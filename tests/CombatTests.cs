@@ -351,6 +351,9 @@ public class CombatTests
         InputSystem.Release("<Keyboard>/c");
         foreach (var talent in new[] { "SpiderPlating", "Minefield", "CascadingSalute" })
             PlayerTests.Buy("Player/Talents/" + talent);
+        InputSystem.Press("<Keyboard>/c");
+        Frames(1);
+        InputSystem.Release("<Keyboard>/c");
 
         // Each night's wave brings three mines; its crawlers come along the spider's column, above or below, as the mines
         // fall, and the first to meet one sets it off and takes its blast. The turret clears the rest.
