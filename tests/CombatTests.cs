@@ -404,6 +404,35 @@ public class CombatTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Issue 22: the rocket bought in the Room drops, its drag brings the drop to rest, and it homes on the wave's crawler
+    // coming along the spider's column and hits it; once the cooldown is over, key 1 sends a second one.
+    [Fact]
+    public void TheBoughtRocketDropsThenHomesOnAWaveCrawlerAndHitsItAndAfterItsCooldownASecondGoes()
+    {
+        var game = PlayerTests.StartGame("Rocket");
+        var foe = game.Resolve<FoeEntity>();
+        Assert.True(GameStart.RunUntil(() => game.Resolve<TurretEntity>().Turret != null));
+        var ability = game.Resolve<PlayerEntity>().GetAbility<RocketAbility>();
+        for (var rocket = 0; rocket < 2; rocket++)
+        {
+            Assert.False(ability.InCooldown);
+            game.Resolve<TimeEntity>().NextNight();
+            var crawler = foe.EnemyEntities.First();
+            var hit = false;
+            crawler.Health.OnChanged += change => hit |= change.Changer is Rocket;
+            Frames(1);
+            InputSystem.Press("<Keyboard>/1");
+            Frames(1);
+            InputSystem.Release("<Keyboard>/1");
+            Assert.True(ability.InCooldown);
+            Assert.True(GameStart.RunUntil(() => hit, 10));
+            Assert.NotNull(Object.FindObjectOfType<FxExplosion>());
+            ClearWave(game, _ => 0);
+            GameStart.RunUntil(() => !ability.InCooldown, 20);
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void EachBossCountdownSpawnsAPhaseWhosePainPointsShareItsHealthAndTheLastKillsTheSpider()
     {

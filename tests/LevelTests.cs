@@ -324,6 +324,40 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Issue 22: the Vault key is no loot for the gun: the right button held at it from 2 leaves it lying, and e in its zone
+    // takes it onto the profile, which keeps it after a restart.
+    [Fact]
+    public void TheVaultKeyIsLeftByTheGunAndTakenWithE()
+    {
+        var save = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        var game = StartGame(save);
+        var world = game.Resolve<WorldEntity>();
+        var key = world.LevelResources.OfType<KeyEntity>().Single();
+        Dock(game, Caves(world.Wall).Single(c => c.BiomeMetadata.RoomLocationIndex >= 0));
+        Press("<Keyboard>/t");
+        Assert.True(GameStart.RunUntil(() => game.Resolve<PlayerEntity>().IsInputSubscribed, 5));
+        var hero = Hero(game);
+        hero.Position = key.Position + Vector2.left * 2;
+        var camera = game.Resolve<Gameplay.CameraEntity>().Camera;
+        InputSystem.Press("<Mouse>/rightButton");
+        for (var frame = 0; frame < 60; frame++)
+        {
+            InputSystem.SetValue("<Mouse>/position", (Vector2)camera.WorldToScreenPoint(key.Position));
+            Engine.Step();
+        }
+        InputSystem.Release("<Mouse>/rightButton");
+        Assert.True(key.View && world.LevelResources.Contains(key));
+        Assert.Empty(game.Resolve<PlayerEntity>().GetAbility<ResourceHooverEntity>().Storage);
+
+        hero.Position = key.Position;
+        Engine.RunFrames(3);
+        Press("<Keyboard>/e");
+        Assert.Equal(1, game.Resolve<ProfileEntityContainer>().ChooseEntity.KeyQuantity);
+        Application.Quit();
+        Assert.Equal(1, GameStart.Boot(save).Resolve<ProfileEntityContainer>().GetFirstProfile().KeyQuantity);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // Issue 19: the end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
     // again its core chamber has lost the core-finding trigger and the zone's collider is solid, on the Tilemap layer.
     [Fact]
@@ -381,9 +415,9 @@ public class LevelTests
     /// <summary>
     /// Boots with a new profile past the tutorial (so nothing pauses the level) and starts the Game scene's session.
     /// </summary>
-    private static DiContainer StartGame()
+    private static DiContainer StartGame(string save = null)
     {
-        var project = GameStart.Boot();
+        var project = GameStart.Boot(save);
         var profiles = project.Resolve<ProfileEntityContainer>();
         profiles.ChooseEntity = profiles.GetProfiles()[profiles.CreateProfile("Miner")];
         foreach (var tutorial in project.Resolve<TutorialSettings>().Tutorials)

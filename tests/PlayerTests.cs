@@ -77,6 +77,31 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    // Issue 22: walked left, the gun is mirrored once, so its barrel is on the aim's side and a block 5.2 to the left
+    // (its face 4.7 away, the rays' reach 5 from the barrel) is drilled.
+    [Fact]
+    public void WalkingLeftTheDrillReachesABlockToTheLeft()
+    {
+        var scene = StartGame();
+        var world = scene.Resolve<WorldEntity>();
+        DockAndLeave(scene);
+        var hero = scene.Resolve<PlayerEntity>().HeroEntity;
+        var branch = world.CurrentBranch;
+        var center = branch.GetCellPosition(hero.Position);
+        var block = Enumerable.Range(-30, 60).SelectMany(x => Enumerable.Range(-30, 60).Select(y => center + new Vector3Int(x, y, 0)))
+            .Where(cell => branch.TryGetBlock(cell, out _, true) && Enumerable.Range(1, 5).All(d => !Collision().HasTile(cell + Vector3Int.right * d)))
+            .OrderBy(cell => (cell - center).sqrMagnitude).First();
+        var stand = CellCenter(block) + Vector2.right * 5.2f;
+        hero.Position = stand + Vector2.right;
+        InputSystem.Press("<Keyboard>/a");
+        Assert.True(Run(() => hero.Position.x <= stand.x));
+        InputSystem.Release("<Keyboard>/a");
+
+        HoldAt("<Mouse>/leftButton", scene, () => CellCenter(block), () => !branch.TryGetBlock(block, out _));
+        Assert.True(Object.FindObjectOfType<DrillGun>().GunBarrelPosition.x < hero.Position.x);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // Job 3: the alternative aim pulls loose resources into the gun until the storage is full, and the resource
     // computer takes the storage as scrap.
     [Fact]

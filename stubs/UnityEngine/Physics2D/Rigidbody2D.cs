@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Rigidbody2D (UnityEngine.Physics2DModule): only what src/ uses.
 // Physics2D.Simulate moves it by its velocity each fixed step; there is no collision response. Mass is taken as 1.
+// Linear drag slows it as Box2D's damping does, and a body slower than Unity's sleep tolerance (0.01) comes to rest.
 namespace UnityEngine
 {
     public sealed class Rigidbody2D : Component
@@ -17,6 +18,8 @@ namespace UnityEngine
         public float angularVelocity { get; set; }
 
         public float gravityScale { get; set; } = 1f;
+
+        public float drag { get; set; }
 
         // A kinematic body still moves by its velocity but ignores forces.
         public bool isKinematic { get; set; }
@@ -44,6 +47,11 @@ namespace UnityEngine
             if (!isKinematic)
             {
                 m_Velocity += m_Force * dt;
+                m_Velocity *= 1f / (1f + dt * drag);
+            }
+            if (m_Velocity.sqrMagnitude < 0.0001f)
+            {
+                m_Velocity = Vector2.zero;
             }
             m_Force = Vector2.zero;
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0)
