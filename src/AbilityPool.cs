@@ -10,6 +10,6 @@ public static class AbilityPool
 
     public static void Inject<T>(T value)
     {
-        Container.Inject(value);
+        (Container ?? ProjectContext.Instance.Container).Inject(value);
     }
 }
