@@ -27,9 +27,8 @@ public class AttackUnitAbilityDescription : AttackUnitAbilityDescriptionBase<Lay
         }
         // When no contact has a handler, this yields a pair with a null key and a zero position.
         KeyValuePair<IContactHealthReceiverHandler, Vector3> keyValuePair = owner.Contacts.Select((ContactPoint2D x) => new KeyValuePair<IContactHealthReceiverHandler, Vector3>(x.collider.gameObject.GetComponent<IContactHealthReceiverHandler>(), x.GetHitPosition())).FirstOrDefault((KeyValuePair<IContactHealthReceiverHandler, Vector3> x) => x.Key != null);
-        // The reflect runs before the null check, so with no victim it compares against a hit
-        // height of 0.
-        if (owner.Position.y > keyValuePair.Value.y && CheckReflectY)
+        // The reflect runs before the null check, so it first confirms that a victim was found.
+        if (keyValuePair.Key != null && owner.Position.y > keyValuePair.Value.y && CheckReflectY)
         {
             owner.ReflectY(-1f);
         }
