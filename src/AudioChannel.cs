@@ -168,7 +168,7 @@ public class AudioChannel : MonoBehaviour
 				do
 				{
 					yield return null;
-				} while (InternalAudioSource.isPlaying);
+				} while (InternalAudioSource.isPlaying || (IsPaused && !IsIgnoredPause));
 
 				InternalAudioSource.clip = null;
 				LifetimeCoroutine = null;
