@@ -118,7 +118,7 @@ public class BFGProjectile : Projectile, ICollisionTriggerExit
                 // The receiver is chosen relative to the orb position, so exit may resolve a
                 // different receiver than entry did.
                 healthReceiver = handler.GetReceiver(transform.position);
-                return true;
+                return healthReceiver != null;
             }
         }
 
