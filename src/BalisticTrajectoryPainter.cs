@@ -18,7 +18,12 @@ public class BalisticTrajectoryPainter : MonoBehaviour
     private float PaintOffset;
     private float BaseSpeed;
 
-    public void OnDestroy() => CancellationToken?.Cancel();
+    public void OnDestroy()
+    {
+        CancellationToken?.Cancel();
+        if (IsPinned == false && DotsParent != null)
+            Destroy(DotsParent.gameObject);
+    }
 
     public void Init(IParamsProvider provider, int dotCount, float dotsInterval, float paintOffset)
     {
@@ -91,7 +96,14 @@ public class BalisticTrajectoryPainter : MonoBehaviour
         IsPinned = false;
         DotsParent.SetParent(null);
 
-        await Task.Delay((int)(time * 1000), CancellationToken.Token);
+        try
+        {
+            await Task.Delay((int)(time * 1000), CancellationToken.Token);
+        }
+        catch (TaskCanceledException)
+        {
+            return;
+        }
         
         DotsParent.SetParent(transform);
         DotsParent.localPosition = Vector3.zero;
