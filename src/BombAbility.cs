@@ -171,6 +171,8 @@ public class BombAbility : TalentContainer, IPlayerAbility, ITickable, IDependen
     {
         Bombs.Remove(bomb);
         CarriedItems.Remove(bomb);
+        bomb.OnBombPicked -= OnBombRopping;
+        if (BombsInSpawner.Remove(bomb) && BombsInSpawner.Count <= 0) View.SetBool(Open, false);
     }
 
     private void AddBomb(BombEntity bomb)

@@ -390,6 +390,15 @@ public class PlayerTests
         Assert.Contains(Object.FindObjectsOfType<Animator>(), a => a.name.StartsWith("Replicator")
             && ((Vector2)a.transform.position - (entrance + Vector2.left * 0.5f)).magnitude < 0.01f);
         Assert.True(Run(() => wallet[ore] == 11, 40));
+
+        // Undocking replaces the bomb waiting in the dispenser, and picking the new one closes the dispenser.
+        var dispenser = Object.FindObjectsOfType<Animator>().First(a => a.name.StartsWith("BombSpawner"));
+        Press("<Keyboard>/g");
+        DockAndLeave(scene);
+        var bomb = Object.FindObjectOfType<BombView>();
+        var gun = Object.FindObjectOfType<DrillGun>();
+        HoldAt("<Mouse>/rightButton", scene, () => bomb.transform.position, () => gun.HooverItem != null);
+        Assert.False(dispenser.GetBool("Open"));
         Assert.Empty(Engine.Exceptions);
     }
 
