@@ -64,6 +64,7 @@ public class BossAttackTentacleView : MonoBehaviour, ICollisionTriggerEnter
     {
         CurrentPhase = phase;
 
+        TokenSource?.Cancel();
         TokenSource = new CancellationTokenSource();
 
         if (phase.IsTentacleEnable)
@@ -87,12 +88,13 @@ public class BossAttackTentacleView : MonoBehaviour, ICollisionTriggerEnter
         var awaitingCooldown = new WaitForSeconds(CurrentPhase.Cooldown);
         var awaitingTimeBeforeAttack = new WaitForSeconds(CurrentPhase.AwaitingTimeBeforeAttack);
         var awaitingAnimation = new WaitForSeconds(0.2f);
+        var token = TokenSource.Token;
         
-        while (!TokenSource.IsCancellationRequested)
+        while (!token.IsCancellationRequested)
         {
             // The target is taken from the tentacle's current position, so each cycle shifts it
             // further by OffsetSpider.
-            yield return MoveToOffset(CurrentPhase.MoveToOffsetSpeed,(Vector2)transform.position + CurrentPhase.OffsetSpider,TokenSource.Token);
+            yield return MoveToOffset(CurrentPhase.MoveToOffsetSpeed,(Vector2)transform.position + CurrentPhase.OffsetSpider,token);
             
             yield return awaitingCooldown;
 
@@ -102,21 +104,21 @@ public class BossAttackTentacleView : MonoBehaviour, ICollisionTriggerEnter
 
             AttetionZone.position = Spider.Position + Vector2.right;
 
-            if (TokenSource.IsCancellationRequested)
+            if (token.IsCancellationRequested)
                 yield break;
 
             AttetionZone.gameObject.SetActive(true);
 
             yield return awaitingTimeBeforeAttack;
 
-            if(TokenSource.IsCancellationRequested)
+            if(token.IsCancellationRequested)
                 yield break;
 
             Animator.SetBool(AttackAnimationKey, true);
 
             yield return awaitingAnimation;
 
-            if (TokenSource.IsCancellationRequested)
+            if (token.IsCancellationRequested)
                 yield break;
             
             // Makes the next trigger hit on the attack layer count as a single shot.
@@ -125,11 +127,12 @@ public class BossAttackTentacleView : MonoBehaviour, ICollisionTriggerEnter
             // Lines up on the target's height first, so the strike moves only horizontally.
             transform.position = new Vector3(transform.position.x, damagePosition.y);
             
-            yield return MoveToOffset(CurrentPhase.AttackSpeed,damagePosition,TokenSource.Token);
+            yield return MoveToOffset(CurrentPhase.AttackSpeed,damagePosition,token);
             
             yield return awaitingTimeAfterAttack;
+            IsTriggered = false;
 
-            if (TokenSource.IsCancellationRequested)
+            if (token.IsCancellationRequested)
             {
                 AttetionZone.gameObject.SetActive(false);
                 yield break;
