@@ -25,6 +25,7 @@ public class BossGunView : MonoBehaviour, ICollisionTriggerEnter, ICollisionTrig
     private Action<float> DamageCallback;
     
     private bool IsInited;
+    private Coroutine ProjectileCoroutine;
 
     public void Init(SpiderEntity spider, LayerMask spiderLayerMask, Action<float> damageCallback, AudioClipContext projectileThrow, AudioClipContext projectileWall)
     {
@@ -39,7 +40,11 @@ public class BossGunView : MonoBehaviour, ICollisionTriggerEnter, ICollisionTrig
     {
         CurrentPhase = phase;
         IsInited = true;
-        StartCoroutine(ProjectileRoutine());
+        if (ProjectileCoroutine != null)
+        {
+            StopCoroutine(ProjectileCoroutine);
+        }
+        ProjectileCoroutine = StartCoroutine(ProjectileRoutine());
     }
     
     public void StopPhase()
