@@ -49,11 +49,13 @@ public class ChangeTurretPlayerStateView : MonoBehaviour
     private async Task MovePistol(int toLocalPosition)
     {
         // Iterations are |to| / |to / duration|, which is about ChargeStatePistolDuration rounded
-        // up. Each frame shifts the turret by (int)data. Example: to = 1, duration 0.5 gives data
-        // 2 and one frame with a shift of 2.
+        // up. Each frame shifts the turret by the whole units its running total crosses, capped at
+        // |to|. Example: to = 1, duration 0.5 gives data 2 and one frame with a shift of 1.
         for (float data = toLocalPosition / ChangeStatePistolDuration, step = 0; step < Mathf.Abs(toLocalPosition); step += Mathf.Abs(data))
         {
-            ControlPoint.TurretEntity.Move((int)data);
+            float next = Mathf.Min(step + Mathf.Abs(data), Mathf.Abs(toLocalPosition));
+            int sign = toLocalPosition < 0 ? -1 : 1;
+            ControlPoint.TurretEntity.Move(sign * ((int)next - (int)step));
             await Task.Yield();
         }
     }
