@@ -28,10 +28,14 @@ public class ClusterGeneratorVisitor : IResourceClusterGenerator
     {
         // The lock covers only the lookup and insert; the Prepare call on the zone generator runs
         // outside it.
+        ZoneVeinGenerator generator;
         lock (Generators)
+        {
             if (!Generators.ContainsKey(zone))
                 Generators.Add(zone, new ZoneVeinGenerator(zone, Render));
+            generator = Generators[zone];
+        }
 
-        Generators[zone].Prepare(positions, veinData, zone, span, token, zoneName);
+        generator.Prepare(positions, veinData, zone, span, token, zoneName);
     }
 }
