@@ -167,8 +167,8 @@ public class CursorEntity : SessionEntityBase
 
     public void Reset()
     {
-        // Passing null falls back to the default cursor unless the current tag is already null.
-        Set(null);
+        // Switches back to the configured default cursor unless it is already the current one.
+        Set(Settings.DefaultCursor);
         OnReset?.Invoke();
     }
 
