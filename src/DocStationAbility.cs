@@ -207,12 +207,20 @@ public class DocStationAbility : TalentContainer, IPlayerAbility, ITickable, IDe
 
     protected override void OnParametersChanged()
     {
+        var oldSpeed = DocStationSpeed;
+        var oldDamage = DocStationDamage;
         Cooldown = ApplyParameter(Description.CooldownParam, Description.Cooldown);
         DocStationRange = ApplyParameter(Description.SizeParam, Description.Range);
         DocStationLifetime = ApplyParameter(Description.TimeParam, Description.Lifetime);
         DocStationSpeed = ApplyParameter(Description.SpeedParam, Description.SpeedEfficiency);
         // Truncated to int. Base 0.3 plus 2 accumulated gives 2, and base 0.3 alone gives 0.
         DocStationDamage = (int)(Description.DamageEfficiency + AccumulateParameter(Description.DamageParam));
+
+        if (BuffStack > 0)
+        {
+            Drilling.CustomDamageModifier += DocStationDamage - oldDamage;
+            Hero.SetMovingSpeedModifier(Hero.MovingSpeedModifier + DocStationSpeed - oldSpeed);
+        }
 
         for (int i = 0; i < DocStations.Count; i++)
         {
