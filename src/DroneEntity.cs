@@ -60,6 +60,8 @@ public class DroneEntity
         RandomPointList = new List<Vector2>(Waypoints.Point.Count);
         Fly = fly;
         Shot = shot;
+        // Cleanup touches engine objects and runs only through an explicit Destroy call.
+        System.GC.SuppressFinalize(this);
     }
 
     private void BossStateChange(bool state)
@@ -131,6 +133,10 @@ public class DroneEntity
                 // The target is reacquired when there is none or it has moved out of range.
                 if (AttackTargetHealth == null || (AttackTargetTransform.Position - Drone.Position).sqrMagnitude > SqrMaxRange)
                 {
+                    if (AttackTargetHealth != null)
+                    {
+                        AttackTargetHealth.Health.OnDeath -= OnTargetDeath;
+                    }
                     AttackTargetTransform = GetNextTarget();
                     AttackTargetHealth = AttackTargetTransform as IHealthReceiver;
                     if (AttackTargetHealth != null)
