@@ -1006,7 +1006,7 @@ public class DungeonBranchEntity
         {
             for (int y = 0; y < location.Size.y; y++)
             {
-                Vector3Int blockPos = WowLocationStartPosition + new Vector3Int(x, y);
+                Vector3Int blockPos = WowLocationStartPosition - location.Enters[0] + new Vector3Int(x, y);
 
                 if (location.RoomData[x, y] != 0)
                 {
