@@ -184,10 +184,13 @@ public class GamepadSelectableGroupController
 
     void UpdateMaximumPriorityGroup()
     {
-        // Aggregate throws on an empty sequence, so an empty list keeps the previous
-        // MaximumPriorityGroup.
+        // Aggregate throws on an empty sequence, so an empty list leaves MaximumPriorityGroup
+        // empty and returns early.
         if(selectableGroups.Count <= 0)
+        {
+            MaximumPriorityGroup = new List<GamepadSelectableGroup>();
             return;
+        }
         
         // This holds the highest priority value, not an index. For example, priorities 1, 3, 3
         // give 3 and a group of two.
