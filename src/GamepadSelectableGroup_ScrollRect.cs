@@ -59,7 +59,7 @@ public class GamepadSelectableGroup_ScrollRect : GamepadSelectableGroup
                 scrolledRectable.verticalNormalizedPosition = IsCorousel ? 0f : 1f;
             }
 
-            if (scrolledRectable.verticalNormalizedPosition <= 0f)
+            else if (scrolledRectable.verticalNormalizedPosition <= 0f)
             {
                 scrolledRectable.verticalNormalizedPosition = IsCorousel ? 1f : 0f;
             }
