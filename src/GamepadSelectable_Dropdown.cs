@@ -48,6 +48,7 @@ public class GamepadSelectable_Dropdown : GamepadSelectable
         {
             // Cancel restores the value from opening and returns true to consume the input. A
             // closed dropdown returns false so that cancel propagates.
+            RefreshTogglesIfStale();
             dropDownMenu.value = valueOnOpening;
             dropDownMenu.Hide();
 
@@ -67,12 +68,22 @@ public class GamepadSelectable_Dropdown : GamepadSelectable
         {
             // The toggles are switched without notify to move the highlight. The value assignment
             // after them is what raises onValueChanged.
+            RefreshTogglesIfStale();
             dropdownToggles[dropDownMenu.value].SetIsOnWithoutNotify(false);
             dropdownToggles[targetIndex].SetIsOnWithoutNotify(true);
 
             dropDownMenu.value = targetIndex;
             EnshureSelectionIsVisible();
             SelectableGroup.SetSelectedViaMouse(this);
+        }
+    }
+
+    private void RefreshTogglesIfStale()
+    {
+        if (dropdownToggles == null || dropdownToggles.Length == 0 || dropdownToggles[0] == null)
+        {
+            valueOnOpening = dropDownMenu.value;
+            dropdownToggles = dropDownMenu.GetComponentsInChildren<Toggle>();
         }
     }
 
