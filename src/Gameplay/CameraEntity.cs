@@ -100,15 +100,15 @@ namespace Gameplay
                 return;
             }
 
-            // Walks from the top down to keep ascending order; an equal priority lands above
+            // Walks from the top down to keep ascending order; an equal priority lands below
             // existing entries of that priority.
             for (var i = CurrentDescriptions.Count - 1; i >= 0; i--)
             {
                 if (CurrentDescriptions[i] == description)
                     return;
-                if (CurrentDescriptions[i].Priority > description.Priority)
+                if (CurrentDescriptions[i].Priority >= description.Priority)
                 {
-                    // Reaching the bottom with every entry higher puts the description first, and
+                    // Reaching the bottom with every entry at least as high puts the description first, and
                     // the loop then ends because i becomes -1.
                     if (i == 0)
                         CurrentDescriptions.Insert(i, description);
