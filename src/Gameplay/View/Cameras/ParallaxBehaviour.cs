@@ -257,7 +257,7 @@ namespace Gameplay.View.Cameras
                     var lastPositioin = Groups[groupIndex].Renderers[0].transform.position;
                     for (int groupObjectIndex = 0; groupObjectIndex < Groups[groupIndex].Renderers.Count; groupObjectIndex++)
                     {
-                        lastPositioin.y = Groups[groupIndex].Renderers[groupObjectIndex].transform.position.y;
+                        lastPositioin = Groups[groupIndex].Renderers[groupObjectIndex].transform.position;
                         var sizeY = Groups[groupIndex].Size.y;
                         if (TargetPosition.y > lastPositioin.y + sizeY * 1.5f)
                         {
