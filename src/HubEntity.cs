@@ -94,7 +94,7 @@ public class HubEntity : IDisposable, IHealthReceiver
 
     /// <summary>
     /// Call every frame. Enter fires once, on the first frame the player is inside the dome bounds;
-    /// InHub is never reset here, so after that every later call fires OnExitFirePosition.
+    /// exit fires once, on the first frame the player is outside again, and InHub is reset.
     /// </summary>
     public void Tick(Vector3 playerPosition)
     {
@@ -105,9 +105,10 @@ public class HubEntity : IDisposable, IHealthReceiver
             return;
         }
 
-        if (InHub)
+        if (InHub && !HubObject.CheckClosest(playerPosition))
         {
             OnExitFirePosition.Invoke();
+            InHub = false;
         }
     }
 
