@@ -45,7 +45,7 @@ public static class InputModeUtil {
 			newMode = InputMode.KeyboardAndMouse;
 		} else if (displayName.Contains("Xbox")) {
 			newMode = InputMode.XBoxController;
-		} else if (ctx.control.device.description.manufacturer.Contains("Sony")) {
+		} else if (ctx.control.device.description.manufacturer?.Contains("Sony") == true) {
 			newMode = InputMode.PSController;
 		} else {
 			//DEFAULTS
@@ -75,7 +75,7 @@ public static class InputModeUtil {
 		var displayName = device.displayName;
 
 		// Only Xbox and Sony devices count; other gamepads do not.
-		if (displayName.Contains("Xbox") || device.description.manufacturer.Contains("Sony")) {
+		if (displayName.Contains("Xbox") || device.description.manufacturer?.Contains("Sony") == true) {
 			return true;
 		}
 

@@ -218,6 +218,13 @@ public class WindowTests
             Assert.True(Focused("Game"));
             InputSystem.RemoveDevice(pad);
             Assert.True(Focused("Pause"));
+
+            // A pad whose description names no maker closes the pause too, and unplugging it opens nothing.
+            pad = InputSystem.AddDevice<Gamepad>();
+            Tap("<Gamepad>/start");
+            Assert.True(Focused("Game"));
+            InputSystem.RemoveDevice(pad);
+            Assert.True(Focused("Game"));
         }
         finally
         {

@@ -3,13 +3,7 @@ namespace UnityEngine.InputSystem.Layouts
 {
     public struct InputDeviceDescription
     {
-        private string m_Manufacturer;
-
-        // Never null, so callers can test it with Contains.
-        public string manufacturer
-        {
-            get => m_Manufacturer ?? "";
-            set => m_Manufacturer = value;
-        }
+        // Null when the device reports no maker, as in Unity.
+        public string manufacturer { get; set; }
     }
 }
