@@ -70,7 +70,7 @@ public class LandingUnitAbility : IUnitAbility, IHealthTransmitter
 		async Task OnCollision(AiContext aiContext)
         {
             // Polls each yield until a contact on Layer appears.
-            while (!aiContext.Unit.Contacts.FirstOrDefault(x => Layer.Contains(x.collider.gameObject.layer)).collider && !aiContext.Token.IsCancellationRequested)
+            while (!aiContext.Unit.Contacts.FirstOrDefault(x => Layer.Contains(x.collider.gameObject.layer) && x.collider.GetComponent<IContactHealthReceiverHandler>() != null).collider && !aiContext.Token.IsCancellationRequested)
             {
                 await Task.Yield();
             }
