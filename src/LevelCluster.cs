@@ -187,7 +187,6 @@ public abstract class LevelCluster<T> : IZoneCluster where T : LevelVeinData
     /// </summary>
     protected virtual bool GetCanSetBlock(T VeinData)
     {
-        System.Random rand = new System.Random();
-        return VeinData.VeinsCount == 1 || rand.Next(0, 2) == 1;
+        return VeinData.VeinsCount == 1 || Random.Next(0, 2) == 1;
     }
 }
