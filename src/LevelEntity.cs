@@ -279,10 +279,12 @@ public class LevelEntity : AbstractDungeon
 
             var blockDescription = description.GetBlock();
             
-            // dic is never filled, so this indexer throws KeyNotFoundException for any found zone.
+            // dic is never filled, so the zone texts stay empty.
             Render.SetText(description, Tilemap.GetCellCenterWorld(
                 PlacedBlocksMeta[i]) + Vector3.up * 10,
-                string.Join("\n", dic[description].Select(kvp => kvp.Key.name + ": " + kvp.Value)));
+                dic.TryGetValue(description, out var counts)
+                    ? string.Join("\n", counts.Select(kvp => kvp.Key.name + ": " + kvp.Value))
+                    : string.Empty);
             
             
             await Task.Delay(span, token);
