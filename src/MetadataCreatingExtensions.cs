@@ -171,9 +171,8 @@ public static class MetadataCreatingExtensions
 
         if (biome.RoomWeight != null && biome.RoomWeight.Count > 0)
         {
-            // Exactly three weights are read, so RoomWeight needs at least three entries, and rnd
-            // must be non-null.
-            var weight = rnd!.Weight(out var end, biome.RoomWeight[0].Weight, biome.RoomWeight[1].Weight, biome.RoomWeight[2].Weight);
+            // Every entry's weight is read, and rnd must be non-null.
+            var weight = rnd!.Weight(out var end, biome.RoomWeight.Select(w => w.Weight).ToArray());
             var resultMessage = string.Join(", ", new[] { tierDebug, biome.Biome.Name, "Room Count " + biome.RoomWeight[weight].Size.RoomCount, "Chance " + end });
 
             Debug.Log($"====== {resultMessage} ======");
@@ -182,9 +181,8 @@ public static class MetadataCreatingExtensions
 
             for (var i = 0; i < metadata.SizeTag.RoomCount; i++)
             {
-                // Rooms are taken from RoomWeight[i] and not from the chosen weight, so RoomCount
-                // must not be larger than RoomWeight.Count.
-                var room = biome.Biome[biome.RoomWeight[i].Size]?.CreateMetadata(profile, rnd);
+                // Every room is taken from the size tag of the chosen weight.
+                var room = biome.Biome[metadata.SizeTag]?.CreateMetadata(profile, rnd);
 
                 if (room != null && !string.IsNullOrWhiteSpace(room.GridName))
                     rooms.Add(room);
@@ -308,9 +306,9 @@ public static class MetadataCreatingExtensions
                                     UnityEngine.Debug.Log("Exit position: " + position.ToString());
                                 }
                             }
-                            // In the last room the exit cell is cleared unless the area has a wow
+                            // In the last room the kept exit cell is cleared unless the area has a wow
                             // location, and the exit position is still recorded either way.
-                            if (i == metadata.Rooms.Length - 1)
+                            if (i == metadata.Rooms.Length - 1 && currentIndex == metadata.Rooms[i].ExitPos)
                             {
                                 if (!metadata.IsContainsWowLocation)
                                     metadata.Blocks[currentPos.x, currentPos.y] = (byte)GridPrefab.Types.Default;

@@ -46,6 +46,9 @@ public class LevelTests
                     Assert.Equal(cave.TryGetBlock(cell, out _), wall.Tilemap.HasTile(cell));
             }
 
+            // Every room is one of the biome's rooms of the size that the cave rolled.
+            Assert.All(cave.BiomeMetadata.Rooms, r => Assert.Contains(biome[cave.BiomeMetadata.SizeTag].Rooms, d => d.Name == r.GridName));
+
             var start = cave.GetCellPosition(cave.StartPosition);
             var clusters = cave.BiomeMetadata.Zones.SelectMany(z => z.Resources).SelectMany(r => r.Positions).ToList();
             Assert.NotEmpty(clusters);
