@@ -171,9 +171,14 @@ public static class MetadataExtentions
                 {
                     if (tier.Biomes[k].RoomWeight.Count > 0)
                     {
-                        // The shared rnd is used from several threads here, and System.Random is
-                        // not thread-safe.
-                        var CurrentBiome = MetadataExtentions.CreateMetadata(tier.Biomes[k], profile, tier.Name, rnd);
+                        // System.Random is not thread-safe, so each copy gets its own generator
+                        // seeded from the shared rnd under a lock.
+                        System.Random biomeRnd;
+                        lock (rnd)
+                        {
+                            biomeRnd = new System.Random(rnd.Next());
+                        }
+                        var CurrentBiome = MetadataExtentions.CreateMetadata(tier.Biomes[k], profile, tier.Name, biomeRnd);
                         if (CurrentBiome.Rooms.Length != 0)
                         {
                             // List<T> is not thread-safe, so adds are serialised; biome order
@@ -500,7 +505,7 @@ public static class MetadataExtentions
                             // currentIndex == Relics.Length means no pick; up to Length+1 random
                             // draws look for a relic still in the shared pool.
                             var currentIndex = sourceBiome.Relics.Length;
-                            for (int j = 0; j <= sourceBiome.Relics.Length; j++)
+                            for (int j = 0; sourceBiome.Relics.Length > 0 && j <= sourceBiome.Relics.Length; j++)
                             {
                                 currentIndex = rnd.Next(0, sourceBiome.Relics.Length);
                                 if (relics.Contains(sourceBiome.Relics[currentIndex]))
@@ -806,15 +811,15 @@ public static class MetadataExtentions
         {
             for (int i1 = 0; i1 < room.Size.y; i1++)
             {
-                // Marker cells not used become unbreakable. The check uses && on both axes, so
-                // markers in the chosen point's row or column are kept.
+                // Marker cells not used become unbreakable; only the chosen point's own cell is
+                // kept.
                 if (room.Blocks[k, i1] == EnterBlockId
-                    && room.EnterPos.x != k && room.EnterPos.y != i1)
+                    && (room.EnterPos.x != k || room.EnterPos.y != i1))
                 {
                     room.Blocks[k, i1] = UnbreakableBlockId;
                 }
                 else if (room.Blocks[k, i1] == ExitBlockId
-                         && room.ExitPos.x != k && room.ExitPos.y != i1)
+                         && (room.ExitPos.x != k || room.ExitPos.y != i1))
                 {
                     room.Blocks[k, i1] = UnbreakableBlockId;
                 }
