@@ -45,10 +45,14 @@ public class OpenedPauseState : MonoBehaviour
         }
 
         // Assumes OnEnable created the token, which does not happen when Time was null then.
-        EnabledToken.Cancel();
+        var token = EnabledToken;
+        token.Cancel();
 
         await Task.Delay(TimeSpan.FromSeconds(OnDisableAwaitingToState));
-        Time.Play(this);
-        EnabledToken.Dispose();
+        if (EnabledToken == token)
+        {
+            Time.Play(this);
+        }
+        token.Dispose();
     }
 }
