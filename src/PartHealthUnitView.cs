@@ -120,7 +120,7 @@ public class PartHealthUnitView : MonoBehaviour, IHealthTransmitter, Physics.ICo
         HealthInternal.OnChanged -= OnChanged;
 
         HealthView.HealthEntity.OnDeath -= OnOwnerDeath;
-        HealthView.HealthEntity.IsImmortal = false;
+        HealthView.HealthEntity.IsImmortal = AnotherPart.Any(x => x != this && x.isActiveAndEnabled);
 
         // The next enable recomputes the health pool from the parts active at that time.
         IsInit = false;
