@@ -161,10 +161,9 @@ public class PlayerEntity : SessionEntityBase, IFixedTickable
             Restricted.Remove(owner);
         }
 
-        if (Restricted.Count == 0)
+        if (Restricted.Count == 0 && !IsInputSubscribed)
         {
-            // Nothing here stops a second attach, so calling this again while already subscribed
-            // adds Move twice.
+            // Move is attached only when input is not already subscribed.
             MovementInput.OnInput += HeroEntity.Move;
             IsInputSubscribed = true;
         }
