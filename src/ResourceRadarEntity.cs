@@ -112,7 +112,9 @@ public class ResourceRadarEntity : TalentContainer, IPlayerAbility, ITickable, I
 
     private void CreateWave(Vector2 position)
 	{
-        UnityEngine.Object.Instantiate(Description.Wave).transform.position = new Vector3(position.x, position.y);
+        var wave = UnityEngine.Object.Instantiate(Description.Wave);
+        wave.transform.position = new Vector3(position.x, position.y);
+        UnityEngine.Object.Destroy(wave, Lifetime);
     }
 
 	protected override void OnParametersChanged()
