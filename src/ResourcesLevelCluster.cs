@@ -170,7 +170,7 @@ public class ResourcesLevelCluster : LevelCluster<LevelResourceData>
                         }
                     }
 
-                    if (i_exp >= 100)
+                    if (++i_exp >= 100)
                         break;
                 }
             }
