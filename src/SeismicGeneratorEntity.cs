@@ -109,7 +109,7 @@ public class SeismicGeneratorEntity : ICarriedItem
         do
         {
             float time = Time.timeSinceLevelLoad;
-            await Task.Delay(TimerDelay, LifetimeToken.Token);
+            await Task.Delay(TimerDelay, LifetimeToken.Token).ContinueWith(_ => { });
 
             // Destroy cancels the token. Stopping here keeps a ruined generator from ticking on.
             if (LifetimeToken.IsCancellationRequested) return;
@@ -163,7 +163,8 @@ public class SeismicGeneratorEntity : ICarriedItem
                 break;
             }
 
-            await Task.Delay(totalMilliseconds, LifetimeToken.Token);
+            await Task.Delay(totalMilliseconds, LifetimeToken.Token).ContinueWith(_ => { });
+            if (LifetimeToken.IsCancellationRequested) return;
             await Task.Yield();
         }
         while (waveSpawnTime + lifeTime > Time.timeSinceLevelLoad);

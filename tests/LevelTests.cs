@@ -295,6 +295,9 @@ public class LevelTests
         }, 20));
         Assert.All(blocks.Where(c => !cave.TryGetBlock(c, out _)),
             c => Assert.True((c - cave.GetCellPosition(generator.position)).sqrMagnitude <= range * range));
+
+        // Leaving the run while the generator lies in the cave stops its timers without an exception.
+        PlayerTests.BackToRoom();
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -484,7 +484,7 @@ public class PlayerTests
     /// Leaves the run for the menu as the player does (a key closes the controls shown at its start, escape pauses it, and
     /// the pause's Menu loads the menu), and waits for the Room that the menu shows for the chosen profile.
     /// </summary>
-    private static void BackToRoom()
+    internal static void BackToRoom()
     {
         Assert.True(GameStart.RunUntil(() =>
         {
