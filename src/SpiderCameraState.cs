@@ -77,14 +77,15 @@ public class SpiderCameraState : MonoBehaviour, ICameraTrigger
     IDictionary<SpiderCamera, CameraDescriptionBase> CameraDescriptions = new Dictionary<SpiderCamera, CameraDescriptionBase>();
 
     /// <summary>
-    /// Registers with the camera and starts on the mobile day description. CurrentCameraDescription
-    /// is still null here, so the first SetCamera call sends no end event for this start.
+    /// Registers with the camera and starts on the mobile day description. It is recorded as current,
+    /// so the first SetCamera call sends the end event for this start.
     /// </summary>
     [Inject]
     private void Inject(CameraEntity camera)
     {
         Camera = camera;
         Camera.AddTrigger(this);
+        CurrentCameraDescription = MobilizedSpiderState;
         OnTriggerStart(MobilizedSpiderState);
     }
 
@@ -173,7 +174,8 @@ public class SpiderCameraState : MonoBehaviour, ICameraTrigger
     }
 
     /// <summary>
-    /// state is the event's "active" flag: true selects the night (battle) set, false selects day.
+    /// state is the event's "active" flag: true selects the night (battle) set, false falls back to
+    /// whether any wave or boss is still active.
     /// </summary>
     private void OnChangeWaveState(bool state)
     {
@@ -186,7 +188,7 @@ public class SpiderCameraState : MonoBehaviour, ICameraTrigger
             status = SpiderEntity.SpiderStatus.Mobilized;
         }
 
-        SetState(status, state ? TimeState.Night : TimeState.Day);
+        SetState(status, state ? TimeState.Night : GetTime());
     }
 
     private void OnChangeSpiderStatus(SpiderEntity.SpiderStatus status)
