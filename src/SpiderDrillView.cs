@@ -77,6 +77,11 @@ public class SpiderDrillView : MonoBehaviour, IStateMachineExitReceiver
 
             Fx.SetTrigger(TriggerDisable);
         }
+        else
+        {
+            BodyView.gameObject.SetActive(false);
+            CurrentState = State.Disabled;
+        }
 
     }
 
