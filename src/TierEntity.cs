@@ -442,7 +442,7 @@ public class TierEntity : ICollisionTriggerExit
             {
                 if (wallPos.y < Borders.x)
                 {
-                    break;
+                    continue;
                 }
             }
 

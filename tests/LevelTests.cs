@@ -113,6 +113,14 @@ public class LevelTests
         hero.Position = wall.Tilemap.GetCellCenterWorld(pocket);
         Engine.RunFrames(2);
         Assert.False(Decoration.HasTile(pocket));
+
+        // In Down1, the lowest tier, the wall is drawn down to its lower border around a hero near it.
+        Cross(hero, wall.TierDownLine, -1);
+        Assert.True(GameStart.RunUntil(() => wall.CurrentTier == wall.Tiers[0], 5));
+        var bottom = new Vector3Int(wall.WallX, wall.Tiers[0].Borders.x);
+        hero.Position = wall.Tilemap.GetCellCenterWorld(bottom + new Vector3Int(-3, 5));
+        Engine.RunFrames(2);
+        Assert.Same(wall.Tiers[0].TierDescription.WallTile, Decoration.GetTile(bottom));
         Assert.Empty(Engine.Exceptions);
     }
 
