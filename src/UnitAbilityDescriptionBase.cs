@@ -53,6 +53,7 @@ public abstract class UnitAbilityDescriptionBase<T> : Balance.BalanceObject {
                 try {
                     await Task.Delay(TimeSpan.FromSeconds(AwaitingAnimationTime), context.Token);
                 } catch {
+                    context.Unit.SetState(animationTrigger, false);
                     return;
                 }
             }
