@@ -97,7 +97,15 @@ public class UnitDrillingEntity : TalentContainer, IPlayerAbility, IInitializabl
     }
 
     public void Dispose()
-    { }
+    {
+        Input.OnPrimaryPush -= OnDrillStart;
+        Input.OnPrimaryRelease -= OnDrillFinish;
+
+        if (DrillGun)
+        {
+            DrillGun.OnResetState -= ResetState;
+        }
+    }
 
     public void FixedTick()
     {
