@@ -9,6 +9,8 @@ public class UnitEntity : IUnitEntity
 
     private float SlowPercent;
     private bool IsDisabled;
+    private bool IsHidden;
+    private int ActivePushes;
 
     private float MovingTime;
     private float StoppingTime;
@@ -157,9 +159,8 @@ public class UnitEntity : IUnitEntity
 
     public void RotateDirection(Vector2 direction)
     {
-        direction.Normalize();
-        // The input is normalized first and then has the position subtracted, so it is treated as
-        // a point and not a direction.
+        // The position is subtracted from the input, so it is treated as a point and not a
+        // direction.
         Vector3 dir = direction - Position;
         float rotation = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
 
@@ -217,6 +218,7 @@ public class UnitEntity : IUnitEntity
         direction.Normalize();
         // Move is ignored while the push runs, so input cannot override the velocity the push
         // sets.
+        ActivePushes++;
         IsDisabled = true;
 
         var time = 0f;
@@ -233,13 +235,15 @@ public class UnitEntity : IUnitEntity
             time += speed * Time.fixedDeltaTime / distance;
         }
 
-        IsDisabled = false;
+        ActivePushes--;
+        IsDisabled = IsHidden || ActivePushes > 0;
     }
 
     public void SetActive(bool isActive)
     {
         // Hiding a unit only makes its sprites fully transparent. Its colliders stay active.
-        IsDisabled = !isActive;
+        IsHidden = !isActive;
+        IsDisabled = IsHidden || ActivePushes > 0;
 
         var spriteRenderers = View.GetComponentsInChildren<SpriteRenderer>();
 
