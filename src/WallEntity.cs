@@ -186,17 +186,19 @@ public class WallEntity : IDisposable
 
       
 
-        // Picks the tier whose borders strictly enclose 0. If none does, index stays 0 and
-        // CurrentTier stays as it was, which is null on a first run.
+        // Picks the tier whose borders enclose 0, borders included. If none does, index stays 0
+        // and the first tier is used.
         var index = 0;
         for (var i = 0; i < Tiers.Length; i++)
-            if (Tiers[i].Borders.x < 0)
-                if (Tiers[i].Borders.y > 0)
+            if (Tiers[i].Borders.x <= 0)
+                if (Tiers[i].Borders.y >= 0)
                 {
                     CurrentTier = Tiers[i];
                     index = i;
                     break;
                 }
+
+        CurrentTier = Tiers[index];
 
         var containsUp = Tiers.Length > index + 1;
         var containsDown = index - 1 >= 0;
