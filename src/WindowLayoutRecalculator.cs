@@ -19,7 +19,7 @@ public class WindowLayoutRecalculator : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the window and re-runs the layout once a frame until ControlObject moves, then shows
+    /// Hides the window and re-runs the layout once a frame until ControlObject stops moving, then shows
     /// it, so the first unsettled layout is never visible.
     /// </summary>
     private async void Recalculate()
@@ -29,13 +29,14 @@ public class WindowLayoutRecalculator : MonoBehaviour
         var controlPosition = ControlObject.transform.position;
         do
         {
+            controlPosition = ControlObject.transform.position;
             await Task.Yield();
 
             LayoutGroup.CalculateLayoutInputHorizontal();
             LayoutGroup.CalculateLayoutInputVertical();
             LayoutGroup.SetLayoutHorizontal();
             LayoutGroup.SetLayoutVertical();
-        } while (controlPosition == ControlObject.transform.position);
+        } while (controlPosition != ControlObject.transform.position);
         
         CanvasGroup.alpha = 1;
     }
