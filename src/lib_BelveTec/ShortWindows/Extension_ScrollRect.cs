@@ -8,7 +8,7 @@ namespace lib_BelveTec.ShortWindows
         /// <summary>
         /// Works in the content's anchored space with the child's pivot at its top edge. If both
         /// edges are outside, the bottom adjustment wins. E.g. viewport 300, content y 0, child top
-        /// -350, height 50: the bottom is -400, below -300, so content shifts by 100 - 25 = 75.
+        /// -350, height 50: the bottom is -400, below -300, so content shifts by 100 + 25 = 125.
         /// </summary>
         public static void EnsureVisibility(this ScrollRect scrollRect, RectTransform child, float padding = 0.0f)
         {
@@ -26,7 +26,7 @@ namespace lib_BelveTec.ShortWindows
 
             if (childPositionDown < scrollRectMinShowPosition)
             {
-                changeViewOffset = scrollRectMinShowPosition - childPositionDown - child.rect.height / 2;
+                changeViewOffset = scrollRectMinShowPosition - childPositionDown + child.rect.height / 2;
             }
 
             contentPosition.y = contentPosition.y + changeViewOffset;
