@@ -117,9 +117,9 @@ public class Explosion : MonoBehaviour, ICollisionTriggerEnter, IStateMachineExi
             }
         }
         
-        if (collision.TryGetComponent(out IContactHealthReceiverHandler handler))
+        if (collision.TryGetComponent(out IContactHealthReceiverHandler handler) && handler.GetReceiver(transform.position) is { } receiver)
         {
-            Hit(handler.GetReceiver(transform.position));
+            Hit(receiver);
         }
     }
 
