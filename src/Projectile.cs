@@ -252,9 +252,9 @@ public class Projectile : MonoBehaviour, IAttackProvider, ICollisionTriggerEnter
                 }
             }
 
-            if (collision.TryGetComponent(out IContactHealthReceiverHandler handler))
+            if (collision.TryGetComponent(out IContactHealthReceiverHandler handler) && handler.GetReceiver(transform.position) is { } receiver)
             {
-                Hit(handler.GetReceiver(transform.position));
+                Hit(receiver);
                 OnHit?.Invoke(true, this);
                 return true;
             }
