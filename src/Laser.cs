@@ -109,7 +109,7 @@ public class Laser : MonoBehaviour
             }
         }
 
-        return collision.TryGetComponent(out IContactHealthReceiverHandler handler) && Hit(handler.GetReceiver(transform.position));
+        return collision.TryGetComponent(out IContactHealthReceiverHandler handler) && handler.GetReceiver(transform.position) is { } receiver && Hit(receiver);
     }
 
     private bool Hit(IHealthReceiver health)
