@@ -7,7 +7,7 @@ using Zenject;
 /// the gun barrel, stores up to StorageSize of them and scraps them all when the gun reaches the
 /// resource computer.
 /// </summary>
-public class ResourceHooverEntity : IPlayerAbility, IFixedTickable, IDependenceOnPlayer, IDependenceOnWorld
+public class ResourceHooverEntity : IPlayerAbility, IFixedTickable, IDependenceOnPlayer, IDependenceOnWorld, IDisposable
 {
 	/// <summary>
 	/// Both events start with an empty handler, so they can be raised without a null check.
@@ -50,10 +50,10 @@ public class ResourceHooverEntity : IPlayerAbility, IFixedTickable, IDependenceO
 	}
 
 	/// <summary>
-	/// Runs on the finalizer thread at an unpredictable time; it assumes Inject ran, because
-	/// AimInput is dereferenced without a check.
+	/// Runs when the player is deinited; it assumes Inject ran, because AimInput is dereferenced
+	/// without a check.
 	/// </summary>
-	~ResourceHooverEntity()
+	public void Dispose()
 	{
         AimInput.OnAlternativePush -= OnSuckStart;
         AimInput.OnAlternativeRelease -= OnSuckFinish;
