@@ -8,7 +8,7 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 7, combat: health and damage, turrets and shots, waves and enemy AI, minefield and salute, the boss and the
+/// Combat: health and damage, turrets and shots, waves and enemy AI, minefield and salute, the boss and the
 /// end game; in the Game scene, through the repository's data.
 /// </summary>
 public class CombatTests
@@ -404,7 +404,7 @@ public class CombatTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 22: the rocket bought in the Room drops, its drag brings the drop to rest, and it homes on the wave's crawler
+    // The rocket bought in the Room drops, its drag brings the drop to rest, and it homes on the wave's crawler
     // coming along the spider's column and hits it; once the cooldown is over, key 1 sends a second one.
     [Fact]
     public void TheBoughtRocketDropsThenHomesOnAWaveCrawlerAndHitsItAndAfterItsCooldownASecondGoes()

@@ -9,7 +9,7 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 3 (core) in the Game scene: scene loading with the session, the tutorial, weather, camera and world triggers.
+/// The core in the Game scene: scene loading with the session, the tutorial, weather, camera and world triggers.
 /// </summary>
 public class CoreGameTests
 {

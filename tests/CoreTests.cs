@@ -8,7 +8,7 @@ using Xunit;
 using Zenject;
 
 /// <summary>
-/// Issue 3 (core): the game clock, the session, audio and the AI ability conditions, through the start.
+/// The core: the game clock, the session, audio and the AI ability conditions, through the start.
 /// </summary>
 public class CoreTests
 {

@@ -13,7 +13,7 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 4: player input, profiles and saves, options, key bindings, input hints, localisation, the SDK.
+/// Player input, profiles and saves, options, key bindings, input hints, localisation, the SDK.
 /// </summary>
 public class InputTests
 {

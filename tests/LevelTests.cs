@@ -9,13 +9,13 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 9: the generated world and the level, driven through the game's start with the world of data/: tiers Down1,
+/// The generated world and the level, driven through the game's start with the world of data/: tiers Down1,
 /// Mid and Up1; Mid holds two medium cave branches (one with the Grotto wow location, the other with the Vault wow room)
 /// and the FirstLetter and Stranger story rooms.
 /// </summary>
 public class LevelTests
 {
-    // Job 1: at session start the world is generated from data/ and built into the tilemaps: every layout code has its
+    // At session start the world is generated from data/ and built into the tilemaps: every layout code has its
     // tile, every cell of an ore cluster is a block holding ore, a relic sits in a block, and the tier holds its wow
     // location and story room.
     [Fact]
@@ -60,7 +60,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 2: crossing the line above leaves Mid (its branches and loose items go) and builds Up1 with the clouds at its
+    // Crossing the line above leaves Mid (its branches and loose items go) and builds Up1 with the clouds at its
     // border; crossing back builds Mid again from its metadata, where a block broken before stays broken.
     [Fact]
     public void CrossingATierLineDisposesTheOldTierAndBuildsTheNext()
@@ -89,7 +89,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 3: every frame the wall column is drawn around the hero, the branch with the nearest entrance becomes the
+    // Every frame the wall column is drawn around the hero, the branch with the nearest entrance becomes the
     // current one, and the fog lifts around the hero (the void pocket the hero stands in is uncovered).
     [Fact]
     public void EachFrameTheWallFollowsTheHeroTheNearestEntranceIsCurrentAndTheFogLifts()
@@ -124,7 +124,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 4: a block broken as the drill breaks it opens its cell in the layout (9), leaves the tilemaps, takes its ore
+    // A block broken as the drill breaks it opens its cell in the layout (9), leaves the tilemaps, takes its ore
     // out of the branch's remaining ore and drops it into the level; radius damage breaks every breakable block in the
     // circle, leaves the unbreakable ones and hands back the loot.
     [Fact]
@@ -154,7 +154,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 5: the story rooms' ore, the wow location's relic and the wow room's key lie in their rooms; the relic, once
+    // The story rooms' ore, the wow location's relic and the wow room's key lie in their rooms; the relic, once
     // scrapped, leaves the room's display; the hero breaks into the wow room and takes the key, which the profile
     // counts; the hero reads the letter of the story room, the note is stored, and a world generated for that profile
     // has no letter room any more.
@@ -196,7 +196,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 6: the tier's sky wears the session's weather; as the camera follows the moving spider, the tier line's clouds
+    // The tier's sky wears the session's weather; as the camera follows the moving spider, the tier line's clouds
     // drift at their parallax speed (0.5, sideways only) and the far background follows the camera's height (0.8).
     [Fact]
     public void ParallaxAndWeatherVisualsFollowTheCameraAndTheWeather()
@@ -220,7 +220,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 7: the spider docked at a cave's entrance (its drill opens it) stands still, so the seismic-wave relic breaks
+    // The spider docked at a cave's entrance (its drill opens it) stands still, so the seismic-wave relic breaks
     // the blocks around it; the radar, bought in the talents window, marks live ore blocks in range of the hero; the
     // scanner reports the branch's size, anomalies and resources at relic tier 3.
     [Fact]
@@ -261,7 +261,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 10: the seismic generator, bought in the talents window while docked, waits in its spawner on the spider; the
+    // The seismic generator, bought in the talents window while docked, waits in its spawner on the spider; the
     // hero vacuums it out, carries it into the cave and drops it there, and its wave breaks the blocks around it.
     [Fact]
     public void TheSeismicGeneratorIsBoughtCarriedIntoTheCaveAndBreaksTheBlocksAroundIt()
@@ -309,7 +309,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 19: a relic drilled out of a cave, vacuumed and carried walking into the spider's harvester from either side
+    // A relic drilled out of a cave, vacuumed and carried walking into the spider's harvester from either side
     // (from the left the relic, held ahead, meets the harvester before the gun does) is recorded on the profile, and a world
     // generated for that profile holds it no more.
     [Fact]
@@ -338,7 +338,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 22: the Vault key is no loot for the gun: the right button held at it from 2 leaves it lying, and e in its zone
+    // The Vault key is no loot for the gun: the right button held at it from 2 leaves it lying, and e in its zone
     // takes it onto the profile, which keeps it after a restart.
     [Fact]
     public void TheVaultKeyIsLeftByTheGunAndTakenWithE()
@@ -372,7 +372,7 @@ public class LevelTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 19: the end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
+    // The end game changes tier Down1 from then on: the hero walks into the endgame zone, and when Down1 is built
     // again its core chamber has lost the core-finding trigger and the zone's collider is solid, on the Tilemap layer.
     [Fact]
     public void AfterTheEndGameTheCoreChamberAndTheEndgameZoneAreChanged()

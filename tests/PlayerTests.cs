@@ -10,11 +10,11 @@ using Zenject;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 6: the hero, the spider, the talents, the relic shop and the abilities, driven through the game's start.
+/// The hero, the spider, the talents, the relic shop and the abilities, driven through the game's start.
 /// </summary>
 public class PlayerTests
 {
-    // Job 9: in the relic shop of the profile's Room, buying a relic tier with dust raises the tier, saves it in the
+    // In the relic shop of the profile's Room, buying a relic tier with dust raises the tier, saves it in the
     // profile and redraws the card; a tier the dust does not cover is refused.
     [Fact]
     public void RelicShopSellsTierForDust()
@@ -40,7 +40,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 1: movement input moves the hero once the pilot has left the spider, and not while a blocker holds it.
+    // Movement input moves the hero once the pilot has left the spider, and not while a blocker holds it.
     [Fact]
     public void HeroWalksByInputOnlyOutsideTheSpider()
     {
@@ -57,7 +57,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 2: holding the primary aim on a block drills it down; its resources, with one more on luck, go to the level.
+    // Holding the primary aim on a block drills it down; its resources, with one more on luck, go to the level.
     [Fact]
     public void DrillBreaksAimedBlockIntoResources()
     {
@@ -77,7 +77,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 22: walked left, the gun is mirrored once, so its barrel is on the aim's side and a block 5.2 to the left
+    // Walked left, the gun is mirrored once, so its barrel is on the aim's side and a block 5.2 to the left
     // (its face 4.7 away, the rays' reach 5 from the barrel) is drilled.
     [Fact]
     public void WalkingLeftTheDrillReachesABlockToTheLeft()
@@ -102,7 +102,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 3: the alternative aim pulls loose resources into the gun until the storage is full, and the resource
+    // The alternative aim pulls loose resources into the gun until the storage is full, and the resource
     // computer takes the storage as scrap.
     [Fact]
     public void VacuumStoresResourcesUpToItsSizeAndScrapsThemAtTheComputer()
@@ -134,7 +134,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 4: what enters the spider's harvester is scrapped, and the scrap reaches the wallet one pickup at a time,
+    // What enters the spider's harvester is scrapped, and the scrap reaches the wallet one pickup at a time,
     // each with its popup.
     [Fact]
     public void HarvestedScrapReachesWalletOnePickupAtATime()
@@ -161,7 +161,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 5: the spider moves while a key is held and stops when it is released, docks at the entrance, drills the cave
+    // The spider moves while a key is held and stops when it is released, docks at the entrance, drills the cave
     // open, and the pilot detaches and attaches.
     [Fact]
     public void SpiderMovesDocksDrillsCaveAndSwapsPilot()
@@ -199,7 +199,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 8: a talent bought in the spider's talent window costs wallet resources, gives its parameters to the
+    // A talent bought in the spider's talent window costs wallet resources, gives its parameters to the
     // containers that hold it and unlocks the ability it belongs to; without the resources nothing is bought.
     [Fact]
     public void TalentWindowSellsTalentsForResourcesAndUnlocksTheirAbility()
@@ -227,7 +227,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 6: hits on the spider's hub take the relic shield first, then the hull; the hull's death plays the death
+    // Hits on the spider's hub take the relic shield first, then the hull; the hull's death plays the death
     // animation and opens the death screen.
     [Fact]
     public void SpiderShieldTakesHitsBeforeHullAndDeathOpensDeathScreen()
@@ -251,7 +251,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 7: the camera frames the spider while it is mobile and the pilot once he is out of it, and the aim cursor
+    // The camera frames the spider while it is mobile and the pilot once he is out of it, and the aim cursor
     // goes where the mouse points.
     [Fact]
     public void CameraFollowsSpiderStatusAndCursorFollowsAim()
@@ -272,7 +272,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 10: relics bought in the Room reach the runs of their profile after a restart, the shop not shown again: each
+    // Relics bought in the Room reach the runs of their profile after a restart, the shop not shown again: each
     // owned relic gets a HUD icon, its key fires the ability and the icon cools down, the rocket flies at the enemies, the
     // tesla coil's arcs hit those in range and a press during its cooldown is refused, a spider relic gives its stat; another profile's run
     // has none of them.
@@ -330,7 +330,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 9: a relic found in the world and brought to the harvester is recorded on the profile, which keeps it after a
+    // A relic found in the world and brought to the harvester is recorded on the profile, which keeps it after a
     // restart: the shop tier planned on it, not available before, can then be bought in the Room.
     [Fact]
     public void FoundRelicIsRecordedAndOpensTheShopTierPlannedOnIt()
@@ -366,7 +366,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 11: unlocked carrier talents spawn the spider's bomb, dock station and drone, and a replicator is built from
+    // Unlocked carrier talents spawn the spider's bomb, dock station and drone, and a replicator is built from
     // the construction window for wallet resources, then pays its income.
     [Fact]
     public void UnlockedCarrierAbilitiesSpawnDevicesAndBuildReplicators()
@@ -402,7 +402,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Job 12: the home base takes hits through its dome, less its armor, and its death opens the death screen.
+    // The home base takes hits through its dome, less its armor, and its death opens the death screen.
     [Fact]
     public void HubTakesHitsAndItsDeathOpensDeathScreen()
     {

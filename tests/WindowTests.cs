@@ -13,7 +13,7 @@ using Xunit;
 using Zenject;
 
 /// <summary>
-/// Issue 5: the window stack, window openers, pad and keyboard navigation, menus, letters and the talent window.
+/// The window stack, window openers, pad and keyboard navigation, menus, letters and the talent window.
 /// </summary>
 public class WindowTests
 {
@@ -102,7 +102,7 @@ public class WindowTests
         Assert.Empty(Engine.Exceptions);
     }
 
-    // Issue 19: with only a pad, the d-pad walks from Play, the Room's first selection, through every relic card's Buy, and
+    // With only a pad, the d-pad walks from Play, the Room's first selection, through every relic card's Buy, and
     // South buys the selected card's tier (DashUp's first, 10 dust), refused without the dust.
     [Fact]
     public void PadReachesEveryRelicCardAndSouthBuysIt()
