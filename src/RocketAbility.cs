@@ -88,7 +88,7 @@ public class RocketAbility : IPlayerAbility, IShopAbility, ITickable, IDependenc
         var enemies = new List<IUnitEntity>();
         for (int i = 0; i < Description.Priorities.Length; ++i)
         {
-            // Distance value 0 means nearest first; any other value sorts farthest first.
+            // Far (0) sorts the farthest enemy first, Near the nearest.
             int divider = (int)Description.Priorities[i].Distance == 0 ? 1 : -1;
             for (int j = 0; j < Foe.EnemyAIs.Count; ++j) 
                 if (Foe.EnemyAIs[j].CheckDescription(Description.Priorities[i].Enemy))
