@@ -82,8 +82,9 @@ public class AdvancedAudioManager : SingletonMonoBehaviour<AdvancedAudioManager>
 	private void OnDestroy()
 	{
 		// Volumes are written on every teardown, so a change made through ChangeVolume survives
-		// without an explicit SaveVolumes call.
-		SaveVolumesInternal();
+		// without an explicit SaveVolumes call; a copy that never loaded them leaves them alone.
+		if (Decibels != null)
+			SaveVolumesInternal();
 		SceneManager.sceneLoaded -= ManageMusicTheme;
 		
 		// Only the live singleton flags destruction; a duplicate destroyed by the singleton base

@@ -133,8 +133,8 @@ public class BombView : MonoBehaviour, Physics.ICollisionTriggerEnter, Physics.I
     /// </summary>
     public void PushToDirection(Vector3 direction, float power)
     {
-        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
         if(!IsActivated) Activate();
+        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
     }
 
     /// <summary>

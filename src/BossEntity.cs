@@ -471,9 +471,9 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
     }
 
     /// <summary>
-    /// Only a wave that is not spawned triggers a new one, and it runs with no cancellation. It
-    /// starts a frame later, so that a wave the foe ends by clearing its enemies is not refilled
-    /// inside the clearing, and only while the phase is still waving.
+    /// Only a wave that is not spawned triggers a new one, and it ends with the phase, as the
+    /// phase's own waves do. It starts a frame later, so that a wave the foe ends by clearing its
+    /// enemies is not refilled inside the clearing, and only while the phase is still waving.
     /// </summary>
     async void OnWaveSpawner(bool isSpawned)
     {
@@ -482,7 +482,7 @@ public class BossEntity : SessionEntityBase, ICameraTrigger, IHealthTransmitter 
             await System.Threading.Tasks.Task.Yield();
             if (IsWaving)
             {
-                Description.Phases[PhaseIndex].BossWave.Wave.Handle(Foe, CancellationToken.None);
+                Description.Phases[PhaseIndex].BossWave.Wave.Handle(Foe, BattleThemeToken.Token);
             }
         }
     }

@@ -121,13 +121,13 @@ public class DocStation : MonoBehaviour, ICollisionTriggerEnter, ICollisionTrigg
 
     public void PushToDirection(Vector3 direction, float power)
     {
-        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
-
         // Only the first push releases it, because TakeFromSpawner clears IntoTheSpawner.
         if(IntoTheSpawner)
         {
             TakeFromSpawner();
         }
+
+        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
     }
 
     private void TakeFromSpawner()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Zenject;
 
-public class EndGameDisableTrigger : MonoBehaviour
+public class EndgameDisableTrigger : MonoBehaviour
 {
     [SerializeField] private Collider2D Collider;
     

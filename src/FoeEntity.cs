@@ -116,13 +116,13 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
         }
 
         // The first enemy of a wave starts it: it raises OnWaveSpawned, starts the distance worker
-        // on the thread pool, and starts the battle theme unless silent.
+        // on the main thread, and starts the battle theme unless silent.
         if (!this.WaveSpawned) {
             this.WaveSpawned = true;
             this.OnWaveSpawned?.Invoke(true);
 
             this.WorkerTokenSource = new();
-            ThreadPool.QueueUserWorkItem(this.CheckDistanceWorker, null);
+            this.CheckDistanceWorker(null);
             if (!this.IsSilent) {
                 AdvancedAudioManager.PlayBattleTheme(true);
             }
@@ -144,8 +144,8 @@ public class FoeEntity : SessionEntityBase, IDayNotifier, IDisposable {
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread. After an initial delay, it checks every
-    /// TimeForEnemiesToDefeatWave seconds whether any enemy is within
+    /// Runs on the main thread, where the enemies and the hero live. After an initial delay, it
+    /// checks every TimeForEnemiesToDefeatWave seconds whether any enemy is within
     /// MaxDistanceForEnemiesToDefeatWave of the hero. If none is, it flags the wave as defeated for
     /// Tick to clean up.
     /// </summary>

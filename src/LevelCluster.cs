@@ -42,7 +42,7 @@ public abstract class LevelCluster<T> : IZoneCluster where T : LevelVeinData
         {
             int count = 0;
             // Halves the bounds until every cell in them is available; with a zero starting size
-            // the bounds hold no cells and the loop ends at once.
+            // the bounds hold just pos, which the caller found available, and the loop ends at once.
             for (int i = 0; i < clusterAllPositions.Count(); i++)
                 if (posIsAvailable(clusterAllPositions.ElementAt(i)))
                     count++;

@@ -111,6 +111,8 @@ public class PlayerInputSystemHandler : IMovementInput, ITickable, ITakingInput,
         // On the gamepad, holding the build button opens building on press and closes it on
         // release. Both are gated by the "Construction_Build" name.
         PlayerInput.Construction.BuildGamepad.canceled += OnBuildCloseInput;
+        PlayerInput.Navigation.TabNext.started += OnNextTab;
+        PlayerInput.Navigation.TabPrev.started += OnPrevTab;
 
         // Keys here are the names accepted by LockByName and LockAllExcept. Each handler checks
         // its own key as a literal string, so renaming a key means changing the handler check too.
@@ -172,8 +174,7 @@ public class PlayerInputSystemHandler : IMovementInput, ITickable, ITakingInput,
     }
 
     /// <summary>
-    /// Detaches every handler the constructor attached. Navigation tab handlers are only attached
-    /// by the Unlock methods, so they are not removed here.
+    /// Detaches every handler the constructor attached.
     /// </summary>
     ~PlayerInputSystemHandler()
     {
@@ -206,6 +207,8 @@ public class PlayerInputSystemHandler : IMovementInput, ITickable, ITakingInput,
         PlayerInput.Construction.Build.started -= OnBuildInput;
         PlayerInput.Construction.BuildGamepad.started -= OnBuildInput;
         PlayerInput.Construction.BuildGamepad.canceled -= OnBuildCloseInput;
+        PlayerInput.Navigation.TabNext.started -= OnNextTab;
+        PlayerInput.Navigation.TabPrev.started -= OnPrevTab;
     }
 
     /// <summary>

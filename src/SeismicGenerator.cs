@@ -80,12 +80,13 @@ public class SeismicGenerator : MonoBehaviour, ICollisionTriggerEnter, ICollisio
     }
 
     /// <summary>
-    /// The impulse is applied before it leaves the spawner, while the body is still kinematic.
+    /// The first push takes it from the spawner before the impulse, so the body is no longer
+    /// kinematic when the impulse is applied.
     /// </summary>
     public void PushToDirection(Vector3 direction, float power)
     {
-        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
 		if (IntoTheSpawner) TakeFromSpawner();
+        Ridigbody.AddForce(direction.normalized * power, ForceMode2D.Impulse);
 	}
 
     private void TakeFromSpawner()

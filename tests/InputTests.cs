@@ -118,6 +118,14 @@ public class InputTests
         Engine.Step();
         Assert.Equal(2, Directory.GetFiles(Path.Combine(folder, "Saves")).Length);
 
+        // A save that can't be written fails, and the saves after it still go through.
+        var annSave = Path.Combine(folder, "Saves", "0Ann.save");
+        File.Delete(annSave);
+        Directory.CreateDirectory(annSave);
+        SceneManager.LoadScene("Menu");
+        Engine.Step();
+        Directory.Delete(annSave);
+
         ann.AdjustDust(2);
         WindowsAggregator.SetWindow("ChooseProfile");
         Engine.Step();

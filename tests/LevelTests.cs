@@ -283,7 +283,12 @@ public class LevelTests
             InputSystem.SetValue("<Mouse>/position", (Vector2)camera.WorldToScreenPoint(generator.position));
             return (Hero(game).Position + gun.GunDirection - (Vector2)generator.position).magnitude < 0.05f;
         }, 5));
+        // The vacuum's first push takes it from its spawner and moves it at once.
+        var body = generator.GetComponent<Rigidbody2D>();
+        var spawned = generator.position;
         InputSystem.Press("<Mouse>/rightButton");
+        Assert.True(GameStart.RunUntil(() => !body.isKinematic, 5));
+        Assert.NotEqual(spawned, generator.position);
         Assert.True(GameStart.RunUntil(() => gun.HooverItem != null, 5));
         InputSystem.Release("<Mouse>/rightButton");
         Hero(game).Position = cave.EnterPosition + Vector2.right * 5;

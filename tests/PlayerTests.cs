@@ -397,6 +397,13 @@ public class PlayerTests
         DockAndLeave(scene);
         var bomb = Object.FindObjectOfType<BombView>();
         var gun = Object.FindObjectOfType<DrillGun>();
+        // The vacuum's first push takes the bomb from the dispenser and moves it at once.
+        Hold("<Keyboard>/d", 8);
+        var body = bomb.GetComponent<Rigidbody2D>();
+        var spawned = bomb.transform.position;
+        var firstPush = default(Vector3?);
+        HoldAt("<Mouse>/rightButton", scene, () => spawned, () => (firstPush ??= body.isKinematic ? null : bomb.transform.position) != null);
+        Assert.NotEqual(spawned, firstPush);
         HoldAt("<Mouse>/rightButton", scene, () => bomb.transform.position, () => gun.HooverItem != null);
         Assert.False(dispenser.GetBool("Open"));
         Assert.Empty(Engine.Exceptions);
@@ -558,7 +565,7 @@ public class PlayerTests
         }
         Assert.True(Run(Aim));
         InputSystem.Press(control);
-        var done = Run(() => Aim() && until());
+        var done = Run(() => Aim() & until());
         InputSystem.Release(control);
         Program.Step();
         Assert.True(done);

@@ -291,6 +291,13 @@ public class WindowTests
         Assert.True(window.IsFocus);
         Assert.Equal(game.Resolve<TalentInjector>().Branches.Count, window.GetComponentsInChildren<TalentBranchUI>().Length);
 
+        // The controls window left open under it hears a pad's start only while it is focused.
+        Assert.True(Win("Controls").isActiveAndEnabled);
+        var pad = UsePad();
+        Tap("<Gamepad>/start");
+        InputSystem.RemoveDevice(pad);
+        Assert.False(GameStart.RunUntil(() => !Focused("Talents"), 2));
+
         var columns = (RectTransform)Child(window.transform, "Content");
         WaitRealTime(500);
         Tap("<Keyboard>/tab");

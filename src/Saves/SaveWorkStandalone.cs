@@ -81,8 +81,8 @@ namespace Saves
         protected override void DoRename(string old_path, string new_path)
         {
             // Copies rather than moves, so the source file stays; File.Copy throws if the target
-            // exists.
-            File.Copy(old_path, new_path);
+            // exists. The source is the save file as written, with its format suffix.
+            File.Copy(FilePath(old_path), new_path);
         }
 
         protected override void DoCreateDirectory(string path)
@@ -159,14 +159,15 @@ namespace Saves
             }
 
             IsSaving = false;
-            OnSaveComplete(path, true, copy);
+            // A write that failed or never ran leaves no copy and reports failure.
+            OnSaveComplete(path, copy != null, copy);
 
             this.SaveCoroutine = null;
         }
 
         /// <summary>
         /// Deserializes the written bytes, so the cache gets a separate instance matching the file
-        /// rather than the caller's object.
+        /// rather than the caller's object. A failed write is logged and gives null.
         /// </summary>
         private GameSave Saving(string filePath, DataFormat format, string path, GameSave data)
         {
@@ -175,7 +176,15 @@ namespace Saves
 		        var serialization = SerializationUtility.SerializeValue(data, format);
 		        saveData = serialization;
 	        }
-            File.WriteAllBytes(filePath, saveData);
+            try
+            {
+                File.WriteAllBytes(filePath, saveData);
+            }
+            catch (System.Exception e)
+            {
+                Log.e(string.Format("Can't save file at {0}. Cause {1}", filePath, e));
+                return null;
+            }
 	        return SerializationUtility.DeserializeValue<GameSave>(saveData, format);
         }
 }

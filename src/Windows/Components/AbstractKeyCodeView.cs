@@ -28,9 +28,9 @@ namespace Windows.Components
             if (!isAny)
                 return;
 
-            NavigationInput.OnConfirm += OnGetKeyDown;
-            NavigationInput.OnCancel += OnGetKeyDown;
-            NavigationInput.OnStart += OnGetKeyDown;
+            NavigationInput.OnConfirm += OnNavigation;
+            NavigationInput.OnCancel += OnNavigation;
+            NavigationInput.OnStart += OnNavigation;
         }
 
         private void OnDisable()
@@ -38,9 +38,15 @@ namespace Windows.Components
             if (!isAny)
                 return;
             
-            NavigationInput.OnConfirm -= OnGetKeyDown;
-            NavigationInput.OnCancel -= OnGetKeyDown;
-            NavigationInput.OnStart -= OnGetKeyDown;
+            NavigationInput.OnConfirm -= OnNavigation;
+            NavigationInput.OnCancel -= OnNavigation;
+            NavigationInput.OnStart -= OnNavigation;
+        }
+
+        private void OnNavigation()
+        {
+            if (window.IsFocus)
+                OnGetKeyDown();
         }
         
         private void Update()
